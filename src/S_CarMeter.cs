@@ -62,9 +62,8 @@ public class S_CarMeter : MonoBehaviour
 		if(!lerp)
 		{
 			text.text = prefix + value.ToString("F2") + sufix;
-			// Unlike the int overload this has no null check, so calling it before Start has run
-			// throws.
-			rt.localPosition = startPosition + Vector3.right * slideLength * Mathf.Clamp01(ratio);
+			if(rt!= null)
+				rt.localPosition = startPosition + Vector3.right * slideLength * Mathf.Clamp01(ratio);
 		}
 		else
 		{

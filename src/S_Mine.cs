@@ -128,7 +128,7 @@ public class S_Mine : S_EnemyReaper
     protected override void OnTriggerEnter(Collider other)
     {
         //If idle and the living player entered, register as an enemy
-        if (state == State.IDLE && other.transform.root.tag == "Player" && !S_Car._instance.GetDead())
+        if (state == EnemyState.Docile && other.transform.root.tag == "Player" && !S_Car._instance.GetDead())
         {
             S_Car._instance.RegisterEnemy(this);
         }

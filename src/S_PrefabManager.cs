@@ -25,7 +25,7 @@ public class S_PrefabManager : MonoBehaviour
     public Gradient[] fumesColors;
 
     //Array of flag textures
-    public Texture[] flags;
+    public Texture2D[] flags;
 
     private void Awake()
     {
@@ -90,7 +90,7 @@ public class S_PrefabManager : MonoBehaviour
 
         //Get total length of the list of parts
         int total = 0;
-        for (int x = 0; x <= (int)PartType.Combustion; x++)
+        for (int x = 0; x <= (int)PartType.Flags; x++)
         {
             if (x != (int)PartType.Stickers)
             {
@@ -102,7 +102,7 @@ public class S_PrefabManager : MonoBehaviour
         // Running offset of the types already passed; the result is the index minus this offset.
         int currentEvaluated = 0;
         //Compare against ratios
-        for (int x = 0; x <= (int)PartType.Combustion; x++)
+        for (int x = 0; x <= (int)PartType.Flags; x++)
         {
             if (x != (int)PartType.Stickers)
             {

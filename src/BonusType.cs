@@ -1,0 +1,1 @@
+public enum BonusType { AirTime, BackFlip, FrontFlip, DoubleKill, TrippleKill, MultiKill }

@@ -1,0 +1,1 @@
+public enum EnemyType { Mine, Turret, Drone, Fighter, Bomber }

@@ -1,0 +1,63 @@
+// Stand-in for UnityEngine.Advertisements.Advertisement (Unity Ads 3.x): no ad network here, so no ad is ready unless a test makes one ready; a shown ad finishes at once.
+using System.Collections.Generic;
+
+namespace UnityEngine.Advertisements
+{
+    public static class Advertisement
+    {
+        private static readonly List<IUnityAdsListener> listeners = new List<IUnityAdsListener>();
+        private static readonly HashSet<string> ready = new HashSet<string>();
+
+        // What the game asked of the SDK, for tests to read.
+        public static readonly List<string> LoadRequests = new List<string>();
+        public static readonly List<string> ShownPlacements = new List<string>();
+
+        public static bool isInitialized { get; private set; }
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            isInitialized = true;
+        }
+
+        public static void AddListener(IUnityAdsListener listener)
+        {
+            if (!listeners.Contains(listener)) listeners.Add(listener);
+        }
+
+        public static void RemoveListener(IUnityAdsListener listener)
+        {
+            listeners.Remove(listener);
+        }
+
+        /** Asks for an ad; with no network behind it, none ever arrives. */
+        public static void Load(string placementId)
+        {
+            LoadRequests.Add(placementId);
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return placementId != null && ready.Contains(placementId);
+        }
+
+        /**
+         * A ready ad plays to its end at once and is used up; the listeners hear it start and
+         * finish. An ad that isn't ready is not shown and nobody is told.
+         */
+        public static void Show(string placementId)
+        {
+            if (!IsReady(placementId)) return;
+            ready.Remove(placementId);
+            ShownPlacements.Add(placementId);
+            foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsDidStart(placementId);
+            foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsDidFinish(placementId, ShowResult.Finished);
+        }
+
+        /** Test-only: an ad arrives for the placement, and the listeners are told it is ready. */
+        public static void MakeReadyForTests(string placementId)
+        {
+            if (!ready.Add(placementId)) return;
+            foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsReady(placementId);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Advertisements.IUnityAdsListener and ShowResult (Unity Ads 3.x): the callbacks of an ad's states.
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public interface IUnityAdsListener
+    {
+        void OnUnityAdsReady(string placementId);
+
+        void OnUnityAdsDidError(string message);
+
+        void OnUnityAdsDidStart(string placementId);
+
+        void OnUnityAdsDidFinish(string placementId, ShowResult showResult);
+    }
+}
