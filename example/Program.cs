@@ -1,0 +1,32 @@
+// The start: launches the game on the engine stand-in and reads typed commands from standard input.
+using System;
+using System.IO;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string save = Environment.GetEnvironmentVariable("PATROL_SAVE");
+            string promo = Environment.GetEnvironmentVariable("PATROL_PROMO");
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--save") save = args[i + 1];
+                else if (args[i] == "--promo") promo = args[i + 1];
+            }
+            save = save ?? Path.Combine(Environment.CurrentDirectory, "save");
+            promo = promo ?? Path.Combine(AppContext.BaseDirectory, "data", "promos.txt");
+            Driver.Launch(save, promo);
+            Console.Write(Driver.Show());
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim() == "quit") break;
+                Console.Write(Driver.Run(line));
+                if (UnityEngine.Application.QuitRequested) break;
+            }
+            return 0;
+        }
+    }
+}
