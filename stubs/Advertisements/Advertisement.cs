@@ -53,6 +53,15 @@ namespace UnityEngine.Advertisements
             foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsDidFinish(placementId, ShowResult.Finished);
         }
 
+        internal static void Reset()
+        {
+            listeners.Clear();
+            ready.Clear();
+            LoadRequests.Clear();
+            ShownPlacements.Clear();
+            isInitialized = false;
+        }
+
         /** Test-only: an ad arrives for the placement, and the listeners are told it is ready. */
         public static void MakeReadyForTests(string placementId)
         {

@@ -42,6 +42,12 @@ namespace GooglePlayGames
             }
         }
 
+        internal static void Reset()
+        {
+            instance = null;
+            Social.Active = null;
+        }
+
         /** Makes Play Games the platform behind UnityEngine.Social. */
         public static PlayGamesPlatform Activate()
         {

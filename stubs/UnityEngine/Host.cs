@@ -41,7 +41,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and pending call: a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in scene) go.destroyed = true;
+            foreach (GameObject go in scene)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             scene.Clear();
             pendingDestroy.Clear();
             scenes.Clear();
@@ -56,6 +60,8 @@ namespace UnityEngine
             QualitySettings.Reset();
             Screen.Reset();
             Debug.Reset();
+            Advertisements.Advertisement.Reset();
+            GooglePlayGames.PlayGamesPlatform.Reset();
         }
 
         /// <summary>Loads a registered scene at once, as the player does with scene 0 at launch.</summary>
