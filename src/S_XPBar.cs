@@ -64,9 +64,9 @@ public class S_XPBar : MonoBehaviour
         xp += Mathf.FloorToInt(counted) - before;
 
         // A full bar gives a level and a lootbox, and the rest carries over.
-        while (xp >= XPForLevel(level))
+        while (xp >= DataManager.XPForLevel(level))
         {
-            xp -= XPForLevel(level);
+            xp -= DataManager.XPForLevel(level);
             level++;
             lootboxes++;
         }
@@ -84,14 +84,8 @@ public class S_XPBar : MonoBehaviour
     void UpdateDisplay()
     {
         levelText.text = level.ToString();
-        xpText.text = xp + " / " + XPForLevel(level);
+        xpText.text = xp + " / " + DataManager.XPForLevel(level);
         lootboxesText.text = lootboxes.ToString();
-        bar.fillAmount = (float)xp / XPForLevel(level);
-    }
-
-    // XP a level takes to fill, as DataManager counts it.
-    int XPForLevel(int level)
-    {
-        return level * 1000;
+        bar.fillAmount = (float)xp / DataManager.XPForLevel(level);
     }
 }
