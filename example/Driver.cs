@@ -73,6 +73,8 @@ namespace Example
             if (words.Length < 2) return "usage: " + words[0] + " NAME\n";
             GameObject target = Pressable(words[1]);
             if (target == null) return "no button named " + words[1] + " on the screen\n";
+            Selectable selectable = target.GetComponent<Selectable>();
+            if (selectable != null && !selectable.interactable) return words[1] + " can't be pressed now\n";
             PointerEventData data = new PointerEventData(null);
             if (down)
             {

@@ -171,12 +171,11 @@ public class S_AudioManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the start clip plays here; the loop is started by the PlayCount coroutine after the
-    /// start clip ends.
+    /// The PlayCount coroutine plays the start clip, then the loop once the start clip ends.
     /// </summary>
     public void PlayCountPoints() {
         if (!countPointsLevelLoop.isPlaying) {
-            countPointsLevelStart.Play();
+            StartCoroutine(PlayCount());
         }
     }
 
