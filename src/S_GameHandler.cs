@@ -1195,6 +1195,9 @@ public class S_GameHandler : MonoBehaviour {
             else if (objectsInSphere[i].transform.root.tag == "Destructible") {
                 objectsInSphere[i].transform.parent.GetComponentInChildren<S_EnemyReaper>().Damage(amount);
             }
+            else if (objectsInSphere[i].GetComponent<S_Rocks>() != null) {
+                objectsInSphere[i].GetComponent<S_Rocks>().Explode();
+            }
 
             Rigidbody r = objectsInSphere[i].transform.root.GetComponent<Rigidbody>();
 

@@ -116,13 +116,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
-            Collect(transform, includeInactive, list);
+            Collect(transform, includeInactive, list, true);
             return list.ToArray();
         }
 
-        static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+        // The object asked is always searched, as in Unity; its children only when active.
+        static void Collect<T>(Transform t, bool includeInactive, List<T> list, bool self = false)
         {
-            if (!includeInactive && !t.gameObject.activeSelf) return;
+            if (!includeInactive && !self && !t.gameObject.activeSelf) return;
             list.AddRange(t.gameObject.GetComponents<T>());
             for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), includeInactive, list);
         }

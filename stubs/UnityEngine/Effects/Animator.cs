@@ -24,7 +24,42 @@ namespace UnityEngine
             set { m_Speed = value; }
         }
 
-        public void SetBool(string name, bool value) { Bools[name] = value; }
+        // Animation events as the clips hold them: when a bool parameter takes a value, the clip
+        // it starts calls a method on the object's scripts after its length (scaled time).
+        [Serializable]
+        private class ClipEvent
+        {
+            public string parameter, function;
+            public bool value;
+            public float time;
+        }
+
+        [SerializeField] private List<ClipEvent> m_Events = new List<ClipEvent>();
+        [NonSerialized] private List<KeyValuePair<ClipEvent, float>> pending;
+
+        /// <summary>The stand-in's clip with an event: setting the bool parameter to value calls function after time seconds.</summary>
+        public void AddEvent(string parameter, bool value, float time, string function)
+        {
+            m_Events.Add(new ClipEvent { parameter = parameter, value = value, time = time, function = function });
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            Bools[name] = value;
+            if (pending != null) pending.RemoveAll(p => p.Key.parameter == name);
+            foreach (ClipEvent e in m_Events)
+                if (e.parameter == name && e.value == value) (pending ?? (pending = new List<KeyValuePair<ClipEvent, float>>())).Add(new KeyValuePair<ClipEvent, float>(e, Time.time + e.time));
+        }
+
+        private void Update()
+        {
+            if (pending == null) return;
+            foreach (var p in pending.ToArray())
+            {
+                if (p.Value > Time.time || !pending.Remove(p)) continue;
+                foreach (MonoBehaviour m in gameObject.GetComponents<MonoBehaviour>()) Host.Call(m, p.Key.function);
+            }
+        }
 
         // Reads a trigger too, as Unity's GetBool does: true from SetTrigger until ResetTrigger (no transition consumes it here).
         public bool GetBool(string name)

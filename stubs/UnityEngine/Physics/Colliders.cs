@@ -1,11 +1,18 @@
 // Stand-in for UnityEngine's colliders and rigidbody: Collider, BoxCollider, SphereCollider,
 // CapsuleCollider, WheelCollider (with WheelHit) and Rigidbody, holding their values; the plain
 // stepping and queries are in Physics.cs.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Collider : Behaviour
     {
         public bool isTrigger;
+
+        // Every collider made, for the physics to go through without walking the whole scene.
+        internal static readonly List<Collider> all = new List<Collider>();
+
+        public Collider() { all.Add(this); }
 
         public Rigidbody attachedRigidbody
         {
@@ -115,8 +122,16 @@ namespace UnityEngine
         }
     }
 
+    [System.Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
+        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+    }
+
     public class Rigidbody : Component
     {
+        public RigidbodyConstraints constraints;
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Physics, RaycastHit, Collision and ContactPoint: plain physics, no
-// solver. Bodies integrate forces and gravity; static colliders hold them up; wheels drive and
-// brake; triggers and collisions raise their messages; ray, sphere-cast and overlap queries test
-// sphere, capsule and box colliders.
+// solver. Bodies integrate forces and gravity within their constraints; static colliders hold them
+// up; wheels drive, brake and keep their body upright on the ground; triggers and collisions raise
+// their messages (minus the layer pairs ignored); ray, sphere-cast and overlap queries test sphere,
+// capsule and box colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,17 +44,21 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         private static HashSet<long> touching = new HashSet<long>();
+        private static readonly bool[,] ignored = new bool[32, 32];
 
+        // The layer collision matrix of the project's physics settings.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
+
+        // The enabled colliders of active objects (wheels apart).
         static List<Collider> Colliders()
         {
-            List<Collider> list = new List<Collider>();
-            foreach (GameObject go in Host.SceneObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Collider c in go.GetComponents<Collider>())
-                    if (c.enabled && !(c is WheelCollider)) list.Add(c);
-            }
-            return list;
+            Collider.all.RemoveAll(c => c.destroyed || c.gameObject == null || c.gameObject.destroyed || c.gameObject.isAsset);
+            return Collider.all.FindAll(c => c.enabled && !(c is WheelCollider) && c.gameObject.activeInHierarchy);
         }
 
         static bool InMask(Collider c, int mask) { return (mask & (1 << c.gameObject.layer)) != 0; }
@@ -107,11 +112,27 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
+        // A sphere around the collider, to skip the exact tests cheaply.
+        static void Around(Collider c, out Vector3 center, out float r)
+        {
+            if (c.Segment(out Vector3 a, out Vector3 b, out r))
+            {
+                center = (a + b) * 0.5f;
+                r += (a - b).magnitude * 0.5f;
+                return;
+            }
+            BoxCollider box = (BoxCollider)c;
+            center = box.transform.TransformPoint(box.center);
+            r = box.HalfExtents().magnitude;
+        }
+
         // Distance from the first point along the ray where a sphere of the given radius touches c.
         static bool RayHit(Collider c, Vector3 o, Vector3 d, float radius, float max, out float t, out Vector3 normal)
         {
             t = 0f;
             normal = Vector3.up;
+            Around(c, out Vector3 centre, out float reach);
+            if (SegmentDistance(centre, o, o + d * max) > reach + radius) return false;
             if (c is BoxCollider box)
             {
                 Transform tr = box.transform;
@@ -210,8 +231,9 @@ namespace UnityEngine
                 return best - cr - r;
             }
             BoxCollider box = (BoxCollider)c;
+            if (a == b) return BoxDistance(box, a) - r;
             float lo = 0f, hi = 1f;
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < 24; i++)
             {
                 float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
                 if (BoxDistance(box, Vector3.Lerp(a, b, m1)) < BoxDistance(box, Vector3.Lerp(a, b, m2))) hi = m2;
@@ -265,6 +287,9 @@ namespace UnityEngine
             }
 
             HashSet<long> now = new HashSet<long>();
+            Vector3[] centres = new Vector3[colliders.Count];
+            float[] reaches = new float[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++) Around(colliders[i], out centres[i], out reaches[i]);
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -272,8 +297,8 @@ namespace UnityEngine
                     Collider x = colliders[i], y = colliders[j];
                     Rigidbody rx = x.attachedRigidbody, ry = y.attachedRigidbody;
                     if (rx == null && ry == null) continue;
-                    if (rx == ry) continue;
-                    if (!Overlap(x, y)) continue;
+                    if (rx == ry || ignored[x.gameObject.layer, y.gameObject.layer]) continue;
+                    if ((centres[i] - centres[j]).magnitude > reaches[i] + reaches[j] || !Overlap(x, y)) continue;
                     long key = ((long)x.GetInstanceID() << 32) ^ (uint)y.GetInstanceID();
                     now.Add(key);
                     bool first = !touching.Contains(key);
@@ -308,9 +333,11 @@ namespace UnityEngine
                 return;
             }
             Transform t = rb.transform;
+            Vector3 ground = Vector3.zero;
             foreach (WheelCollider w in rb.GetComponentsInChildren<WheelCollider>())
             {
                 if (!w.enabled || !w.GetGroundHit(out WheelHit hit)) continue;
+                ground += hit.normal;
                 float r = Mathf.Max(0.01f, w.radius * w.Scale());
                 Vector3 along = Vector3.ProjectOnPlane(t.forward, hit.normal).normalized;
                 rb.force += along * (w.motorTorque / r);
@@ -326,23 +353,45 @@ namespace UnityEngine
             rb.velocity = (rb.velocity + accel * dt) / (1f + rb.drag * dt);
             rb.angularVelocity = (rb.angularVelocity + rb.torque / Mathf.Max(1e-6f, rb.mass) * dt) / (1f + rb.angularDrag * dt);
             rb.force = rb.torque = Vector3.zero;
+            RigidbodyConstraints k = rb.constraints;
+            for (int i = 0; i < 3; i++)
+            {
+                if (((int)k & (2 << i)) != 0) rb.velocity[i] = 0f;
+                if (((int)k & (16 << i)) != 0) rb.angularVelocity[i] = 0f;
+            }
             t.position += rb.velocity * dt;
             float angle = rb.angularVelocity.magnitude * dt * Mathf.Rad2Deg;
             if (angle > 0f) t.rotation = Quaternion.AngleAxis(angle, rb.angularVelocity) * t.rotation;
+            // Wheels on the ground hold the body: it stands on their ground and does not tip into it.
+            if (ground != Vector3.zero)
+            {
+                ground.Normalize();
+                t.rotation = Quaternion.FromToRotation(t.up, ground) * t.rotation;
+                rb.angularVelocity = Vector3.Project(rb.angularVelocity, ground);
+            }
         }
 
-        // Moves a body up out of a static collider and takes away its downward speed.
+        // Moves a body up out of a static collider, by the deepest of its bottom points (five along a
+        // sphere or capsule, a box's corners), and takes away its speed into the surface there.
         static Vector3 RestOn(Rigidbody body, Collider own, Collider ground, out Vector3 normal)
         {
             normal = Vector3.up;
-            Vector3 low = Lowest(own);
-            Vector3 top = low + Vector3.up * 1000f;
-            if (RayHit(ground, top, Vector3.down, 0f, 2000f, out float t, out Vector3 n))
+            List<Vector3> bottom = new List<Vector3>();
+            if (own.Segment(out Vector3 a, out Vector3 b, out float r))
+                for (int i = 0; i <= 4; i++) bottom.Add(Vector3.Lerp(a, b, i / 4f) + Vector3.down * r);
+            else bottom.AddRange(Corners((BoxCollider)own));
+            float lift = 0f;
+            foreach (Vector3 low in bottom)
             {
-                float lift = (top.y - t) - low.y;
-                if (lift > 0f) body.transform.position += Vector3.up * lift;
-                normal = n;
+                Vector3 top = low + Vector3.up * 1000f;
+                if (!RayHit(ground, top, Vector3.down, 0f, 2000f, out float t, out Vector3 n)) continue;
+                if ((top.y - t) - low.y >= lift)
+                {
+                    lift = (top.y - t) - low.y;
+                    normal = n;
+                }
             }
+            if (lift > 0f) body.transform.position += Vector3.up * lift;
             float into = Vector3.Dot(body.velocity, normal);
             if (into >= 0f) return Vector3.zero;
             body.velocity -= normal * into;
