@@ -21,7 +21,6 @@ namespace Example
         public static void Launch(string saveFolder, string promoList)
         {
             Host.Reset();
-            Application.OpenedUrls.Clear();
             urlsSeen = errorsSeen = 0;
             quitSeen = false;
             Application.persistentDataPath = saveFolder;

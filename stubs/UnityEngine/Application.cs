@@ -12,6 +12,12 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; private set; }
 
+        internal static void Reset()
+        {
+            OpenedUrls.Clear();
+            QuitRequested = false;
+        }
+
         public static void OpenURL(string url) { OpenedUrls.Add(url); }
 
         public static void Quit() { QuitRequested = true; }

@@ -56,6 +56,7 @@ namespace UnityEngine
             fixedAccumulator = 0f;
             Time.Reset();
             Input.Reset();
+            Application.Reset();
             RenderSettings.Reset();
             QualitySettings.Reset();
             Screen.Reset();
