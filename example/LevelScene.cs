@@ -68,7 +68,10 @@ namespace Example
             Transform left = gh.leftButtons.transform;
             B.Hold("Decelerate", left, () => S_Car._instance.DeceleratePressed(), () => S_Car._instance.DecelerateReleased());
             B.Hold("Accelerate", left, () => S_Car._instance.AcceleratePressed(), () => S_Car._instance.AccelerateReleased());
-            B.Button("Pause", left, gh.PauseGame);
+            RectTransform pauseButton = B.Ui("Pause", left);
+            S_ButtonMultipleTarget pause = pauseButton.gameObject.AddComponent<S_ButtonMultipleTarget>();
+            pause.targetGraphics = new Graphic[] { pauseButton.gameObject.AddComponent<Image>(), B.Image("PauseIcon", pauseButton) };
+            pause.onClick.AddListener(gh.PauseGame);
             gh.rightButtons = B.Fade("RightButtons", ui);
             Transform right = gh.rightButtons.transform;
             B.Hold("Jump", right, () => S_Car._instance.JumpPressed(), () => S_Car._instance.JumpReleased());
@@ -230,24 +233,12 @@ namespace Example
             B.Renderer("Background", null).gameObject.AddComponent<S_Background>().transform.position = new Vector3(0f, 40f, 500f);
         }
 
-        // The base camp at the start: a flag that waves and an antenna on a spring.
+        // The base camp at the start: a flag that waves.
         static void Camp()
         {
             S_Flag flag = B.Renderer("CampFlag", null).gameObject.AddComponent<S_Flag>();
             flag.transform.position = Start + new Vector3(-6f, 3f, 4f);
             flag.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, new Vector3(1f, 0f, 0f), new Vector3(1f, 1f, 0f) }, triangles = new[] { 0, 1, 2, 2, 1, 3 } };
-            S_Antenna antenna = B.Add<S_Antenna>("Antenna");
-            antenna.transform.position = Start + new Vector3(-4f, 0f, 4f);
-            antenna.flagRoot = B.Node("AntennaRoot", antenna.transform).transform;
-            antenna.flagTop = B.Node("AntennaTop", antenna.flagRoot).transform;
-            antenna.flagTop.localPosition = Vector3.up * 3f;
-            antenna.flagMesh = B.Renderer("AntennaMesh", antenna.flagRoot).transform;
-            Rigidbody reference = B.Add<Rigidbody>("AntennaReference", antenna.transform);
-            reference.transform.localPosition = Vector3.up * 3f;
-            reference.useGravity = false;
-            reference.drag = 3f;
-            antenna.referenceRigidboy = reference.transform;
-            antenna.springForce = 20f;
         }
 
         static GameObject Vfx(string name)

@@ -658,7 +658,7 @@ public class S_GameHandler : MonoBehaviour {
                     currentBonuses[i] = targetBonuses[i];
                 }
                 else {
-                    currentBonuses[i] = Mathf.Lerp(startValuesBonuses[i], targetBonuses[i], bonusesTimer[i] / bonusTimerLifetime);
+                    currentBonuses[i] = Mathf.Lerp(startValuesBonuses[i], targetBonuses[i], 1f - bonusesTimer[i] / bonusTimerLifetime);
                 }
             }
             // Only bonus types with a case get a line. Other slots stay null and add an empty line
