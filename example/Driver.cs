@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -14,7 +15,7 @@ namespace Example
 {
     public static class Driver
     {
-        static int urlsSeen, errorsSeen;
+        static int urlsSeen, errorsSeen, signInsSeen, boardsSeen, achievementsSeen;
         static bool quitSeen;
 
         /// <summary>Starts the player: the save folder, the cross-promo list, then scene 0.</summary>
@@ -28,6 +29,10 @@ namespace Example
             Scenes.Register(promoList);
             Host.LoadNow(0);
             Host.Step();
+            PlayGamesPlatform games = PlayGamesPlatform.Instance;
+            signInsSeen = games.SignInAttempts;
+            boardsSeen = games.LeaderboardUIShown;
+            achievementsSeen = games.AchievementsUIShown;
         }
 
         public static string Run(string line)
@@ -134,6 +139,13 @@ namespace Example
                 quitSeen = true;
                 s.Append("the game asked to quit\n");
             }
+            PlayGamesPlatform games = PlayGamesPlatform.Instance;
+            if (games.SignInAttempts > signInsSeen && !Social.localUser.authenticated) s.Append("sign-in: signed out, nothing to show\n");
+            if (games.LeaderboardUIShown > boardsSeen) s.Append("leaderboards shown\n");
+            if (games.AchievementsUIShown > achievementsSeen) s.Append("achievements shown\n");
+            signInsSeen = games.SignInAttempts;
+            boardsSeen = games.LeaderboardUIShown;
+            achievementsSeen = games.AchievementsUIShown;
             for (; errorsSeen < Host.Errors.Count; errorsSeen++) s.Append("error: ").Append(Host.Errors[errorsSeen].Message).Append('\n');
             return s.ToString();
         }

@@ -25,6 +25,7 @@ namespace GooglePlayGames
         public readonly Dictionary<string, byte[]> SavedGames = new Dictionary<string, byte[]>();
         public int LeaderboardUIShown;
         public int AchievementsUIShown;
+        public int SignInAttempts;
 
         private PlayGamesPlatform()
         {
@@ -103,6 +104,7 @@ namespace GooglePlayGames
             // No account on this machine: sign-in fails unless a test has signed in.
             public void Authenticate(Action<bool> callback)
             {
+                platform.SignInAttempts++;
                 if (callback != null) callback(platform.signedIn);
             }
         }
