@@ -1,5 +1,6 @@
 // The host's part: launches the game on the stand-in and carries out typed commands, one a line:
-// press / release a named button, key NAME down|up, slide NAME VALUE, wait SECONDS, show, quit.
+// press / release a named button, key NAME down|up, slide NAME VALUE, mouse X Y (the pointer's
+// screen position), wait SECONDS, show, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,10 +19,11 @@ namespace Example
         static int urlsSeen, errorsSeen, signInsSeen, boardsSeen, achievementsSeen;
         static bool quitSeen;
 
-        /// <summary>Starts the player: the save folder, the cross-promo list, then scene 0.</summary>
-        public static void Launch(string saveFolder, string promoList)
+        /// <summary>Starts the player: the save folder, the cross-promo list, a debug build or not, then scene 0.</summary>
+        public static void Launch(string saveFolder, string promoList, bool debugBuild = false)
         {
             Host.Reset();
+            Debug.isDebugBuild = debugBuild;
             urlsSeen = errorsSeen = 0;
             quitSeen = false;
             Application.persistentDataPath = saveFolder;
@@ -59,6 +61,11 @@ namespace Example
                     slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
                     Host.Step();
                     break;
+                case "mouse":
+                    if (words.Length < 3) return "usage: mouse X Y\n";
+                    Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
+                    Host.Step();
+                    break;
                 case "wait":
                     Host.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
                     break;
@@ -66,7 +73,7 @@ namespace Example
                     output.Append(Show());
                     break;
                 default:
-                    return "commands: press NAME, release NAME, key NAME down|up, slide NAME VALUE, wait SECONDS, show, quit\n";
+                    return "commands: press NAME, release NAME, key NAME down|up, slide NAME VALUE, mouse X Y, wait SECONDS, show, quit\n";
             }
             output.Append(News());
             return output.ToString();

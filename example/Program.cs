@@ -10,14 +10,16 @@ namespace Example
         {
             string save = Environment.GetEnvironmentVariable("PATROL_SAVE");
             string promo = Environment.GetEnvironmentVariable("PATROL_PROMO");
+            bool debug = false;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--save") save = args[i + 1];
                 else if (args[i] == "--promo") promo = args[i + 1];
+                else if (args[i] == "--debug") debug = args[i + 1] == "on";
             }
             save = save ?? Path.Combine(Environment.CurrentDirectory, "save");
             promo = promo ?? Path.Combine(AppContext.BaseDirectory, "data", "promos.txt");
-            Driver.Launch(save, promo);
+            Driver.Launch(save, promo, debug);
             Console.Write(Driver.Show());
             string line;
             while ((line = Console.ReadLine()) != null)

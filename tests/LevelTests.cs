@@ -466,7 +466,8 @@ public class LevelTests
     [Fact]
     public void L18_HudMetersSpeedEnemyBarsPopupsAndTheBossBar()
     {
-        Level();
+        // A debug build shows the frame rate.
+        Level(0, p => Debug.isDebugBuild = true);
         Car.Damage(25);
         World.Run("wait 0");
         Assert.Equal("HP : 75%", Text("Hitpoints"));
@@ -490,6 +491,7 @@ public class LevelTests
         World.Run("press Accelerate", "wait 2");
         Assert.Equal("Speed " + Mathf.RoundToInt(Car.HorizontalSpeed) + "km/h", Text("Speed"));
         Assert.InRange(Car.HorizontalSpeed, 5f, 25f);
+        Assert.InRange(int.Parse(Text("FPS").Substring("FPS: ".Length)), 58, 60);
     }
 
     [Fact]

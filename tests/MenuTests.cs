@@ -267,6 +267,12 @@ public class MenuTests
         World.Run("press Fume1");
         Assert.Equal(3, P.equippedItems[9]);
 
+        // Dragging turns the garage camera: five pixels a degree.
+        Transform cam = World.Find<Transform>("GarageCamera");
+        float yaw = cam.eulerAngles.y;
+        World.Run("mouse 0 0", "press DragCamera", "mouse 50 0", "release DragCamera", "mouse 100 0");
+        Assert.Equal(Mathf.Repeat(yaw + 10f, 360f), cam.eulerAngles.y, 1);
+
         World.Run("press GarageBack", "wait 2.5");
         Assert.False(Shown("GarageCanvas"));
         Assert.True(Shown("MainCamera"));

@@ -29,7 +29,7 @@ namespace UnityEngine.Advertisements
             listeners.Remove(listener);
         }
 
-        /** Asks for an ad; with no network behind it, none ever arrives. */
+        // With no network behind it, the asked-for ad never arrives.
         public static void Load(string placementId)
         {
             LoadRequests.Add(placementId);
@@ -37,19 +37,14 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady(string placementId)
         {
-            return placementId != null && ready.Contains(placementId);
+            return ready.Contains(placementId);
         }
 
-        /**
-         * A ready ad plays to its end at once and is used up; the listeners hear it start and
-         * finish. An ad that isn't ready is not shown and nobody is told.
-         */
+        // A ready ad plays to its end at once and is used up; one that isn't ready is not shown and nobody is told.
         public static void Show(string placementId)
         {
-            if (!IsReady(placementId)) return;
-            ready.Remove(placementId);
+            if (!ready.Remove(placementId)) return;
             ShownPlacements.Add(placementId);
-            foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsDidStart(placementId);
             foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsDidFinish(placementId, ShowResult.Finished);
         }
 
@@ -62,7 +57,7 @@ namespace UnityEngine.Advertisements
             isInitialized = false;
         }
 
-        /** Test-only: an ad arrives for the placement, and the listeners are told it is ready. */
+        // Test-only: an ad arrives for the placement, and the listeners are told it is ready.
         public static void MakeReadyForTests(string placementId)
         {
             if (!ready.Add(placementId)) return;

@@ -3,18 +3,12 @@ namespace UnityEngine.Advertisements
 {
     public enum ShowResult
     {
-        Failed,
-        Skipped,
         Finished
     }
 
     public interface IUnityAdsListener
     {
         void OnUnityAdsReady(string placementId);
-
-        void OnUnityAdsDidError(string message);
-
-        void OnUnityAdsDidStart(string placementId);
 
         void OnUnityAdsDidFinish(string placementId, ShowResult showResult);
     }

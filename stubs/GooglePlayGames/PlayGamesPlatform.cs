@@ -9,14 +9,11 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform : ISocialPlatform
+    // The platform is also its own local user, events client and saved games client.
+    public class PlayGamesPlatform : ISocialPlatform, ILocalUser, IEventsClient, ISavedGameClient
     {
         private static PlayGamesPlatform instance;
-
-        private readonly PlayGamesLocalUser user;
-        private readonly EventsClient events;
-        private readonly SavedGameClient savedGames;
-        internal bool signedIn;
+        private bool signedIn;
 
         // What the service was sent while signed in, for tests to read.
         public readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
@@ -27,21 +24,7 @@ namespace GooglePlayGames
         public int AchievementsUIShown;
         public int SignInAttempts;
 
-        private PlayGamesPlatform()
-        {
-            user = new PlayGamesLocalUser(this);
-            events = new EventsClient(this);
-            savedGames = new SavedGameClient(this);
-        }
-
-        public static PlayGamesPlatform Instance
-        {
-            get
-            {
-                if (instance == null) instance = new PlayGamesPlatform();
-                return instance;
-            }
-        }
+        public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 
         internal static void Reset()
         {
@@ -49,27 +32,31 @@ namespace GooglePlayGames
             Social.Active = null;
         }
 
-        /** Makes Play Games the platform behind UnityEngine.Social. */
-        public static PlayGamesPlatform Activate()
+        // Makes Play Games the platform behind UnityEngine.Social.
+        public static void Activate()
         {
             Social.Active = Instance;
-            return Instance;
         }
 
-        /**
-         * Test-only: true signs the player in at once and lets later sign-ins succeed; false signs
-         * out. Nothing in the game calls it, so a plain run stays signed out.
-         */
+        // Test-only: true signs the player in at once and lets later sign-ins succeed; false signs out.
+        // Nothing in the game calls it, so a plain run stays signed out.
         public void SignInForTests(bool signIn)
         {
             signedIn = signIn;
         }
 
-        public ILocalUser localUser { get { return user; } }
+        public ILocalUser localUser { get { return this; } }
+        public IEventsClient Events { get { return this; } }
+        public ISavedGameClient SavedGame { get { return this; } }
 
-        public IEventsClient Events { get { return events; } }
+        bool ILocalUser.authenticated { get { return signedIn; } }
 
-        public ISavedGameClient SavedGame { get { return savedGames; } }
+        // No account on this machine: sign-in fails unless a test has signed in.
+        void ILocalUser.Authenticate(Action<bool> callback)
+        {
+            SignInAttempts++;
+            if (callback != null) callback(signedIn);
+        }
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
@@ -93,84 +80,32 @@ namespace GooglePlayGames
             if (signedIn) AchievementsUIShown++;
         }
 
-        private class PlayGamesLocalUser : ILocalUser
+        void IEventsClient.IncrementEvent(string eventId, uint stepsToIncrement)
         {
-            private readonly PlayGamesPlatform platform;
-
-            public PlayGamesLocalUser(PlayGamesPlatform platform) { this.platform = platform; }
-
-            public bool authenticated { get { return platform.signedIn; } }
-
-            // No account on this machine: sign-in fails unless a test has signed in.
-            public void Authenticate(Action<bool> callback)
-            {
-                platform.SignInAttempts++;
-                if (callback != null) callback(platform.signedIn);
-            }
+            if (!signedIn) return;
+            IncrementedEvents.TryGetValue(eventId, out uint count);
+            IncrementedEvents[eventId] = count + stepsToIncrement;
         }
 
-        private class EventsClient : IEventsClient
+        // One device, so there is never a conflict to resolve: opening hands back the file.
+        void ISavedGameClient.OpenWithAutomaticConflictResolution(string filename, DataSource source,
+            ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
         {
-            private readonly PlayGamesPlatform platform;
-
-            public EventsClient(PlayGamesPlatform platform) { this.platform = platform; }
-
-            public void IncrementEvent(string eventId, uint stepsToIncrement)
-            {
-                if (!platform.signedIn) return;
-                uint count;
-                platform.IncrementedEvents.TryGetValue(eventId, out count);
-                platform.IncrementedEvents[eventId] = count + stepsToIncrement;
-            }
+            completedCallback(signedIn ? SavedGameRequestStatus.Success : SavedGameRequestStatus.AuthenticationError, signedIn ? new Metadata(filename) : null);
         }
 
-        private class SavedGameClient : ISavedGameClient
+        void ISavedGameClient.CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata,
+            byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
         {
-            private readonly PlayGamesPlatform platform;
-
-            public SavedGameClient(PlayGamesPlatform platform) { this.platform = platform; }
-
-            // One device, so there is never a conflict to resolve: opening hands back the file.
-            public void OpenWithAutomaticConflictResolution(string filename, DataSource source,
-                ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
-            {
-                if (!platform.signedIn)
-                {
-                    completedCallback(SavedGameRequestStatus.AuthenticationError, null);
-                    return;
-                }
-                completedCallback(SavedGameRequestStatus.Success, new Metadata(filename, true));
-            }
-
-            public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata,
-                byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
-            {
-                if (!platform.signedIn)
-                {
-                    completedCallback(SavedGameRequestStatus.AuthenticationError, null);
-                    return;
-                }
-                if (metadata == null || !metadata.IsOpen || updatedBinaryData == null)
-                {
-                    completedCallback(SavedGameRequestStatus.BadInputError, null);
-                    return;
-                }
-                platform.SavedGames[metadata.Filename] = (byte[])updatedBinaryData.Clone();
-                completedCallback(SavedGameRequestStatus.Success, new Metadata(metadata.Filename, false));
-            }
+            if (signedIn) SavedGames[metadata.Filename] = updatedBinaryData;
+            completedCallback(signedIn ? SavedGameRequestStatus.Success : SavedGameRequestStatus.AuthenticationError, signedIn ? metadata : null);
         }
 
         private class Metadata : ISavedGameMetadata
         {
-            public Metadata(string filename, bool isOpen)
-            {
-                Filename = filename;
-                IsOpen = isOpen;
-            }
+            public Metadata(string filename) { Filename = filename; }
 
-            public bool IsOpen { get; private set; }
-
-            public string Filename { get; private set; }
+            public string Filename { get; }
         }
     }
 }

@@ -5,27 +5,17 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
     public enum ConflictResolutionStrategy
     {
-        UseLongestPlaytime,
-        UseOriginal,
-        UseUnmerged,
-        UseManual,
-        UseLastKnownGood,
         UseMostRecentlySaved
     }
 
     public enum SavedGameRequestStatus
     {
         Success = 1,
-        TimeoutError = -1,
-        InternalError = -2,
-        AuthenticationError = -3,
-        BadInputError = -4
+        AuthenticationError = -3
     }
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
-
         string Filename { get; }
     }
 
@@ -38,39 +28,16 @@ namespace GooglePlayGames.BasicApi.SavedGame
             byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback);
     }
 
-    // The stand-in keeps no metadata beyond the file's name, so the update is only carried.
+    // The stand-in keeps no metadata beyond the file's name, so the update carries nothing.
     public struct SavedGameMetadataUpdate
     {
-        private readonly string description;
-        private readonly TimeSpan? playedTime;
-
-        private SavedGameMetadataUpdate(Builder builder)
-        {
-            description = builder.description;
-            playedTime = builder.playedTime;
-        }
-
         public struct Builder
         {
-            internal string description;
-            internal TimeSpan? playedTime;
+            public Builder WithUpdatedDescription(string description) { return this; }
 
-            public Builder WithUpdatedDescription(string description)
-            {
-                this.description = description;
-                return this;
-            }
+            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime) { return this; }
 
-            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
-            {
-                playedTime = newPlayedTime;
-                return this;
-            }
-
-            public SavedGameMetadataUpdate Build()
-            {
-                return new SavedGameMetadataUpdate(this);
-            }
+            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate(); }
         }
     }
 }

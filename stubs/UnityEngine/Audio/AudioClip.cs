@@ -3,29 +3,12 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        private int m_Samples;
-        private int m_Channels;
-        private int m_Frequency;
-
-        private AudioClip() { }
-
-        public int samples { get { return m_Samples; } }
-
-        public int channels { get { return m_Channels; } }
-
-        public int frequency { get { return m_Frequency; } }
-
-        // In seconds: samples per channel over the frequency.
-        public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
+        // In seconds.
+        public float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            AudioClip c = new AudioClip();
-            c.name = name;
-            c.m_Samples = lengthSamples;
-            c.m_Channels = channels;
-            c.m_Frequency = frequency;
-            return c;
+            return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
         }
     }
 }

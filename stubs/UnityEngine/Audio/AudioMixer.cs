@@ -7,8 +7,6 @@ namespace UnityEngine.Audio
     {
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 
-        public AudioMixer() { name = "AudioMixer"; }
-
         public bool SetFloat(string name, float value)
         {
             parameters[name] = value;
@@ -19,11 +17,6 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value)
         {
             return parameters.TryGetValue(name, out value);
-        }
-
-        public bool ClearFloat(string name)
-        {
-            return parameters.Remove(name);
         }
     }
 }

@@ -5,19 +5,7 @@ namespace UnityEngine
     {
         private int mask;
 
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
         public static implicit operator int(LayerMask m) { return m.mask; }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask m;
-            m.mask = intVal;
-            return m;
-        }
+        public static implicit operator LayerMask(int mask) { return new LayerMask { mask = mask }; }
     }
 }

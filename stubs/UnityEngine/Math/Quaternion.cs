@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.Quaternion: rotations in degrees, Euler order Z then X then Y (q = Y * X * Z).
-using System.Globalization;
-
 namespace UnityEngine
 {
-    public struct Quaternion : System.IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -20,10 +18,7 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public static float Dot(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
+        static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
         // Hamilton product: the rotation b followed by the rotation a.
         public static Quaternion operator *(Quaternion a, Quaternion b)
@@ -46,10 +41,6 @@ namespace UnityEngine
                 v.y + q.w * ty + (q.z * tx - q.x * tz),
                 v.z + q.w * tz + (q.x * ty - q.y * tx));
         }
-
-        // Unity treats two quaternions as equal when their dot product is within 1e-6 of 1.
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
         public static Quaternion Inverse(Quaternion q)
         {
@@ -99,21 +90,12 @@ namespace UnityEngine
                 double m10 = 2.0 * (qx * qy + qw * qz);
                 double m11 = 1.0 - 2.0 * (qx * qx + qz * qz);
                 double ex, ey, ez;
-                if (m12 > 0.9999999)
+                if (System.Math.Abs(m12) > 0.9999999)
                 {
-                    // Looking straight up (x = -90): only y - z is defined, so z is taken as 0.
+                    // Looking straight up or down (x = -90 or 90): only y -+ z is defined, so z is taken as 0.
                     double m00 = 1.0 - 2.0 * (qy * qy + qz * qz);
                     double m20 = 2.0 * (qx * qz - qw * qy);
-                    ex = -System.Math.PI / 2.0;
-                    ey = System.Math.Atan2(-m20, m00);
-                    ez = 0.0;
-                }
-                else if (m12 < -0.9999999)
-                {
-                    // Looking straight down (x = 90): only y + z is defined, so z is taken as 0.
-                    double m00 = 1.0 - 2.0 * (qy * qy + qz * qz);
-                    double m20 = 2.0 * (qx * qz - qw * qy);
-                    ex = System.Math.PI / 2.0;
+                    ex = -System.Math.Sign(m12) * System.Math.PI / 2.0;
                     ey = System.Math.Atan2(-m20, m00);
                     ez = 0.0;
                 }
@@ -229,56 +211,11 @@ namespace UnityEngine
                 a.w + (sign * b.w - a.w) * t);
         }
 
-        // Blend at constant angular speed along the shorter arc; t is clamped to [0, 1].
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double cos = Dot(a, b);
-            double sign = 1.0;
-            if (cos < 0.0)
-            {
-                cos = -cos;
-                sign = -1.0;
-            }
-            double wa, wb;
-            if (cos > 0.9995)
-            {
-                wa = 1.0 - t;
-                wb = t;
-            }
-            else
-            {
-                double angle = System.Math.Acos(cos);
-                double sin = System.Math.Sin(angle);
-                wa = System.Math.Sin((1.0 - t) * angle) / sin;
-                wb = System.Math.Sin(t * angle) / sin;
-            }
-            wb *= sign;
-            return Normalized(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w);
-        }
-
         // Angle in degrees of the rotation that takes a to b.
         public static float Angle(Quaternion a, Quaternion b)
         {
             float d = System.Math.Min(System.Math.Abs(Dot(a, b)), 1f);
             return d > 0.999999f ? 0f : (float)(System.Math.Acos(d) * 2.0 * (180.0 / System.Math.PI));
-        }
-
-        public bool Equals(Quaternion other)
-        {
-            return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        }
-
-        public override bool Equals(object other) { return other is Quaternion q && Equals(q); }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
         }
     }
 }

@@ -32,28 +32,19 @@ namespace UnityEngine
         // A float in [0, 1], both ends included.
         public static float value { get { return (NextUInt() & 0x7FFFFFu) / 8388607f; } }
 
-        // A float between min and max, both included (the bounds may come in either order).
+        // A float between min and max, both included.
         public static float Range(float minInclusive, float maxInclusive)
         {
-            float lo = System.Math.Min(minInclusive, maxInclusive), hi = System.Math.Max(minInclusive, maxInclusive);
-            float f = minInclusive + (maxInclusive - minInclusive) * value;
-            return System.Math.Clamp(f, lo, hi);
+            return minInclusive + (maxInclusive - minInclusive) * value;
         }
 
         // An int in [min, max); when min > max, one in (max, min]; min itself when they are equal.
         public static int Range(int minInclusive, int maxExclusive)
         {
-            if (minInclusive < maxExclusive)
-            {
-                long span = (long)maxExclusive - minInclusive;
-                return (int)(minInclusive + NextUInt() % span);
-            }
-            if (minInclusive > maxExclusive)
-            {
-                long span = (long)minInclusive - maxExclusive;
-                return (int)(minInclusive - NextUInt() % span);
-            }
-            return minInclusive;
+            long span = (long)maxExclusive - minInclusive;
+            if (span == 0) return minInclusive;
+            long step = NextUInt() % System.Math.Abs(span);
+            return (int)(span > 0 ? minInclusive + step : minInclusive - step);
         }
 
         // A rotation drawn uniformly from all rotations.

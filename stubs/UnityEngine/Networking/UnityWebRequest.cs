@@ -23,32 +23,22 @@ namespace UnityEngine.Networking
         }
 
         public DownloadHandler downloadHandler { get; private set; }
-
-        /** null while nothing went wrong. */
         public string error { get; private set; }
-
         public bool isNetworkError { get; private set; }
-
         public bool isHttpError { get; private set; }
 
-        /**
-         * Fetches the whole answer before returning, so the operation is done at once and a
-         * coroutine yielding on it goes on in the same frame.
-         */
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        // The whole answer is in before this returns, so a coroutine yielding on it goes on in the same frame.
+        public AsyncOperation SendWebRequest()
         {
             try
             {
-                if (address != null && (address.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
-                    || address.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
+                if (address.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || address.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 {
                     using (HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, address)))
+                    using (MemoryStream body = new MemoryStream())
                     {
-                        using (MemoryStream body = new MemoryStream())
-                        {
-                            response.Content.ReadAsStream().CopyTo(body);
-                            downloadHandler.Receive(body.ToArray());
-                        }
+                        response.Content.ReadAsStream().CopyTo(body);
+                        downloadHandler.Receive(body.ToArray());
                         if (!response.IsSuccessStatusCode)
                         {
                             isHttpError = true;
@@ -58,11 +48,7 @@ namespace UnityEngine.Networking
                 }
                 else
                 {
-                    string path = address;
-                    if (path != null && path.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
-                    {
-                        path = new Uri(path).LocalPath;
-                    }
+                    string path = address.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? new Uri(address).LocalPath : address;
                     downloadHandler.Receive(File.ReadAllBytes(path));
                 }
             }
@@ -71,13 +57,9 @@ namespace UnityEngine.Networking
                 isNetworkError = true;
                 error = e.Message;
             }
-            return new UnityWebRequestAsyncOperation { isDone = true };
+            return new AsyncOperation { isDone = true };
         }
 
         public void Dispose() { }
-    }
-
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
     }
 }

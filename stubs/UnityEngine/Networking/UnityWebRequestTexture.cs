@@ -15,16 +15,14 @@ namespace UnityEngine.Networking
 
         internal override void Receive(byte[] bytes)
         {
-            base.Receive(bytes);
             texture = new Texture2D(2, 2);
             texture.LoadImage(bytes);
         }
 
-        /** The received image, or null when nothing arrived. */
+        // The received image, or null when nothing arrived.
         public static Texture2D GetContent(UnityWebRequest www)
         {
-            DownloadHandlerTexture handler = www.downloadHandler as DownloadHandlerTexture;
-            return handler == null ? null : handler.texture;
+            return ((DownloadHandlerTexture)www.downloadHandler).texture;
         }
     }
 }

@@ -6,38 +6,25 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         private Vector3[] m_Vertices = new Vector3[0];
-        private int[] m_Triangles = new int[0];
-
-        public Mesh() { name = ""; }
 
         // Copies in and out, as Unity's arrays are.
         public Vector3[] vertices
         {
             get { return (Vector3[])m_Vertices.Clone(); }
-            set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+            set { m_Vertices = (Vector3[])value.Clone(); }
         }
 
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-            set { m_Triangles = value == null ? new int[0] : (int[])value.Clone(); }
-        }
-
-        public int vertexCount { get { return m_Vertices.Length; } }
+        public int[] triangles { get; set; } = new int[0];
 
         internal Mesh Copy()
         {
-            Mesh m = new Mesh();
-            m.name = name + " Instance";
-            m.m_Vertices = (Vector3[])m_Vertices.Clone();
-            m.m_Triangles = (int[])m_Triangles.Clone();
-            return m;
+            return new Mesh { vertices = m_Vertices, triangles = (int[])triangles.Clone() };
         }
     }
 
     public sealed class MeshFilter : Component
     {
-        [SerializeField] private Mesh m_Mesh;
+        private Mesh m_Mesh;
         [NonSerialized] private Mesh instance;
 
         public Mesh sharedMesh
@@ -55,11 +42,6 @@ namespace UnityEngine
                 else if (!ReferenceEquals(m_Mesh, instance)) m_Mesh = m_Mesh.Copy();
                 instance = m_Mesh;
                 return m_Mesh;
-            }
-            set
-            {
-                m_Mesh = value;
-                instance = value;
             }
         }
     }

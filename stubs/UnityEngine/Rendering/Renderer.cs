@@ -6,91 +6,50 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private Material[] m_Materials = new Material[0];
-        // Materials this renderer made for itself (or was given through material/materials).
-        [NonSerialized] private List<Material> instances;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
-        private List<Material> Instances
-        {
-            get
-            {
-                if (instances == null) instances = new List<Material>();
-                return instances;
-            }
-        }
-
-        private Material[] Slots { get { return m_Materials ?? new Material[0]; } }
+        private Material[] m_Materials = new Material[0];
+        // Materials this renderer made for itself or was given through material.
+        [NonSerialized] private List<Material> instances = new List<Material>();
 
         public Material sharedMaterial
         {
-            get { return Slots.Length > 0 ? Slots[0] : null; }
+            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
             set
             {
-                Material[] m = Slots.Length > 0 ? (Material[])Slots.Clone() : new Material[1];
-                m[0] = value;
-                m_Materials = m;
+                if (m_Materials.Length == 0) m_Materials = new Material[1];
+                m_Materials[0] = value;
             }
         }
 
         // A copy of the array: changing it changes nothing until it is assigned back.
         public Material[] sharedMaterials
         {
-            get { return (Material[])Slots.Clone(); }
-            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+            get { return (Material[])m_Materials.Clone(); }
+            set { m_Materials = (Material[])value.Clone(); }
         }
 
-        // The first access makes this renderer its own copy of the shared material, as in Unity.
+        // The material given becomes this renderer's own (materials makes no copy of it).
         public Material material
         {
-            get
-            {
-                Material m = sharedMaterial;
-                if (m == null) return null;
-                if (!Instances.Contains(m))
-                {
-                    m = Instance(m);
-                    sharedMaterial = m;
-                }
-                return m;
-            }
             set
             {
                 sharedMaterial = value;
-                if (value != null && !Instances.Contains(value)) Instances.Add(value);
+                if (value != null && !instances.Contains(value)) instances.Add(value);
             }
         }
 
+        // The first access makes this renderer its own copies of the shared materials, as in Unity.
         public Material[] materials
         {
             get
             {
-                Material[] m = (Material[])Slots.Clone();
-                for (int i = 0; i < m.Length; i++)
-                    if (m[i] != null && !Instances.Contains(m[i])) m[i] = Instance(m[i]);
-                m_Materials = m;
-                return (Material[])m.Clone();
+                for (int i = 0; i < m_Materials.Length; i++)
+                {
+                    if (m_Materials[i] == null || instances.Contains(m_Materials[i])) continue;
+                    m_Materials[i] = new Material(m_Materials[i]);
+                    instances.Add(m_Materials[i]);
+                }
+                return (Material[])m_Materials.Clone();
             }
-            set
-            {
-                sharedMaterials = value;
-                foreach (Material m in Slots)
-                    if (m != null && !Instances.Contains(m)) Instances.Add(m);
-            }
-        }
-
-        private Material Instance(Material source)
-        {
-            Material copy = new Material(source);
-            copy.name = source.name + " (Instance)";
-            Instances.Add(copy);
-            return copy;
         }
     }
 
@@ -100,19 +59,6 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Color m_Color = Color.white;
-
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
+        public Color color { get; set; } = Color.white;
     }
 }

@@ -1,10 +1,8 @@
-// Stand-in for UnityEngine.RenderSettings, QualitySettings and Screen: scene lighting values, the quality level and a settable screen size.
+// Stand-in for UnityEngine.RenderSettings, QualitySettings and Screen: scene lighting values, the quality level and the screen size.
 namespace UnityEngine
 {
-    public sealed class RenderSettings : Object
+    public static class RenderSettings
     {
-        private RenderSettings() { }
-
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
 
         public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
@@ -17,13 +15,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class QualitySettings : Object
+    public static class QualitySettings
     {
         private static int level;
-
-        private QualitySettings() { }
-
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 
@@ -32,11 +26,9 @@ namespace UnityEngine
         internal static void Reset() { level = 0; }
     }
 
-    public sealed class Screen
+    public static class Screen
     {
-        private Screen() { }
-
-        // Settable by the host; 1920x1080 unless it says otherwise.
+        // 1920x1080 unless the host says otherwise.
         public static int width { get; set; } = 1920;
 
         public static int height { get; set; } = 1080;

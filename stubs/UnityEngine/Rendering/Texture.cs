@@ -3,40 +3,21 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        private int m_Width;
-        private int m_Height;
+        public int width { get; set; }
 
-        protected Texture() { }
-
-        public virtual int width
-        {
-            get { return m_Width; }
-            set { m_Width = value; }
-        }
-
-        public virtual int height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
+        public int height { get; set; }
     }
 
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            name = "";
             this.width = width;
             this.height = height;
         }
 
         // Takes the size from a PNG's IHDR chunk; other data is refused, leaving the texture as it was.
         public bool LoadImage(byte[] data)
-        {
-            return LoadImage(data, false);
-        }
-
-        public bool LoadImage(byte[] data, bool markNonReadable)
         {
             byte[] signature = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
             if (data == null || data.Length < 24) return false;

@@ -5,19 +5,8 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private static ISocialPlatform active;
-
-        // Before a platform is activated (PlayGamesPlatform.Activate), the engine's own local
-        // platform answers: signed out, and its sign-in calls back false.
-        public static ISocialPlatform Active
-        {
-            get
-            {
-                if (active == null) active = new Local();
-                return active;
-            }
-            set { active = value; }
-        }
+        // Set by PlayGamesPlatform.Activate, which the game calls at launch before anything asks.
+        public static ISocialPlatform Active { get; set; }
 
         public static ILocalUser localUser { get { return Active.localUser; } }
 

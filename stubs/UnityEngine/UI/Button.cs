@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.UI.Button: a Selectable whose click invokes onClick when active and interactable.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -7,29 +6,11 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
+        public UnityEvent onClick { get; set; } = new UnityEvent();
 
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        protected Button() { }
-
-        public ButtonClickedEvent onClick
+        public void OnPointerClick(PointerEventData eventData)
         {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
-
-        private void Press()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            m_OnClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            Press();
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
         }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventTrigger, EventTriggerType: a list of entries that call back on pointer events.
-using System;
+// Stand-in for UnityEngine.EventSystems.EventTrigger and EventTriggerType: a list of entries that call back on pointer down and up.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -7,56 +6,28 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4
+        PointerDown,
+        PointerUp
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        [Serializable]
-        public class TriggerEvent : UnityEvent<BaseEventData> { }
-
-        [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
+            public EventTriggerType eventID;
+            public UnityEvent<BaseEventData> callback = new UnityEvent<BaseEventData>();
         }
 
-        [SerializeField] private List<Entry> m_Delegates;
-
-        protected EventTrigger() { }
-
-        public List<Entry> triggers
-        {
-            get
-            {
-                if (m_Delegates == null) m_Delegates = new List<Entry>();
-                return m_Delegates;
-            }
-            set { m_Delegates = value; }
-        }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
 
         private void Execute(EventTriggerType id, BaseEventData eventData)
         {
             for (int i = 0; i < triggers.Count; i++)
-            {
-                Entry ent = triggers[i];
-                if (ent.eventID == id && ent.callback != null) ent.callback.Invoke(eventData);
-            }
+                if (triggers[i].eventID == id) triggers[i].callback.Invoke(eventData);
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
 
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
-
-        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-
-        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+        public void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
     }
 }

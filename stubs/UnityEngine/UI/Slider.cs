@@ -1,85 +1,24 @@
-// Stand-in for UnityEngine.UI.Slider: a value clamped to minValue..maxValue that invokes onValueChanged when it changes.
-using System;
+// Stand-in for UnityEngine.UI.Slider: a value clamped to 0..1 that invokes onValueChanged when it changes.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
+        private float m_Value;
 
-        [SerializeField] private float m_MinValue = 0f;
-        [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers = false;
-        [SerializeField] protected float m_Value;
-        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        protected Slider() { }
-
-        public float minValue
+        public float value
         {
-            get { return m_MinValue; }
+            get { return m_Value; }
             set
             {
-                if (m_MinValue == value) return;
-                m_MinValue = value;
-                Set(m_Value);
+                value = Mathf.Clamp01(value);
+                if (m_Value == value) return;
+                m_Value = value;
+                onValueChanged.Invoke(value);
             }
         }
 
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set
-            {
-                if (m_MaxValue == value) return;
-                m_MaxValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers == value) return;
-                m_WholeNumbers = value;
-                Set(m_Value);
-            }
-        }
-
-        public virtual float value
-        {
-            get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set { Set(value); }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private float ClampValue(float input)
-        {
-            float newValue = Mathf.Clamp(input, minValue, maxValue);
-            if (wholeNumbers) newValue = Mathf.Round(newValue);
-            return newValue;
-        }
-
-        protected virtual void Set(float input, bool sendCallback = true)
-        {
-            float newValue = ClampValue(input);
-            if (m_Value == newValue) return;
-            m_Value = newValue;
-            if (sendCallback) m_OnValueChanged.Invoke(newValue);
-        }
+        public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
     }
 }
