@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         private static readonly object Skip = new object();
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> placement)
+        internal static Object Clone(Object original, Tuple<Vector3, Quaternion> placement)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -22,12 +22,6 @@ namespace UnityEngine
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
 
             foreach (GameObject g in Host.Subtree(copy)) Host.Register(g);
-            if (worldPositionStays && parent != null)
-            {
-                copy.transform.position = source.transform.position;
-                copy.transform.rotation = source.transform.rotation;
-            }
-            if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
             if (placement != null)
             {
                 copy.transform.position = placement.Item1;

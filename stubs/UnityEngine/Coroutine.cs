@@ -1,6 +1,5 @@
 // Stand-in for Unity's coroutines and yield instructions: a coroutine runs to its first yield at
 // once, then the Host resumes it each frame after Update once its wait is over.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,28 +17,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { until = Time.time + seconds; }
 
         internal override bool KeepWaiting() { return Time.time < until; }
-    }
-
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        private readonly float until;
-
-        public WaitForSecondsRealtime(float seconds) { until = Time.realtimeSinceStartup + seconds; }
-
-        internal override bool KeepWaiting() { return Time.realtimeSinceStartup < until; }
-    }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
-
-    public class WaitForFixedUpdate : YieldInstruction { }
-
-    public class WaitUntil : YieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-
-        internal override bool KeepWaiting() { return !predicate(); }
     }
 
     public class AsyncOperation : YieldInstruction

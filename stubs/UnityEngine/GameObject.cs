@@ -59,8 +59,6 @@ namespace UnityEngine
             if (wasActive != isActive) Host.ActiveChanged(this, isActive);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -128,28 +126,5 @@ namespace UnityEngine
             for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), includeInactive, list);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Host.SceneObjects())
-                if (go.activeInHierarchy && go.name == name) return go;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Host.SceneObjects())
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
     }
 }

@@ -45,7 +45,5 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return heldThisFrame.Contains(key); }
 
         public static bool GetKeyDown(KeyCode key) { return heldThisFrame.Contains(key) && !heldLastFrame.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return !heldThisFrame.Contains(key) && heldLastFrame.Contains(key); }
     }
 }

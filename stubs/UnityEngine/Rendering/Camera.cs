@@ -13,7 +13,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in Host.SceneObjects())
                 {
-                    if (!go.activeInHierarchy || !go.CompareTag("MainCamera")) continue;
+                    if (!go.activeInHierarchy || go.tag != "MainCamera") continue;
                     foreach (Camera c in go.GetComponents<Camera>())
                         if (c.enabled) return c;
                 }
