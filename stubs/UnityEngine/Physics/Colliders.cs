@@ -90,18 +90,14 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public Collider collider;
-        public float force;
     }
 
     public class WheelCollider : Collider
     {
         public Vector3 center;
         public float radius = 0.5f;
-        public float suspensionDistance = 0.3f;
         public float motorTorque;
         public float brakeTorque;
-
-        public bool isGrounded { get { return GetGroundHit(out WheelHit hit); } }
 
         /// <summary>Touches ground when a static non-trigger collider lies within the radius below the wheel.</summary>
         public bool GetGroundHit(out WheelHit hit)

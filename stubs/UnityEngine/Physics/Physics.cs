@@ -11,12 +11,7 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public float distance;
         public Collider collider;
-
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct ContactPoint
@@ -29,14 +24,7 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 impulse { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-
-        public GameObject gameObject { get { return collider.gameObject; } }
-
-        public Transform transform { get { return collider.transform; } }
-
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics
@@ -52,8 +40,6 @@ namespace UnityEngine
             ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
-
         // The enabled colliders of active objects (wheels apart).
         static List<Collider> Colliders()
         {
@@ -67,11 +53,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return Cast(origin, 0f, direction, out hitInfo, maxDistance, c => InMask(c, layerMask));
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Cast(origin, 0f, direction, out hitInfo, maxDistance, c => true);
         }
 
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -104,7 +85,6 @@ namespace UnityEngine
                 {
                     best = t;
                     hitInfo.collider = c;
-                    hitInfo.distance = t;
                     hitInfo.normal = normal;
                     hitInfo.point = origin + direction * t - normal * radius;
                 }
@@ -318,8 +298,8 @@ namespace UnityEngine
                     else impulse = (rx.velocity - ry.velocity) * (rx.mass * ry.mass / Mathf.Max(1e-6f, rx.mass + ry.mass));
                     string message = first ? "OnCollisionEnter" : "OnCollisionStay";
                     Vector3 contact = Lowest(x);
-                    SendCollision(x, message, y, impulse, normal, contact, rx, ry);
-                    SendCollision(y, message, x, impulse, -normal, contact, ry, rx);
+                    SendCollision(x, message, y, impulse, normal, contact);
+                    SendCollision(y, message, x, impulse, -normal, contact);
                 }
             }
             touching = now;
@@ -404,13 +384,12 @@ namespace UnityEngine
                 foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Host.Call(m, message, other);
         }
 
-        static void SendCollision(Collider target, string message, Collider other, Vector3 impulse, Vector3 normal, Vector3 point, Rigidbody own, Rigidbody theirs)
+        static void SendCollision(Collider target, string message, Collider other, Vector3 impulse, Vector3 normal, Vector3 point)
         {
             Collision c = new Collision
             {
                 collider = other,
                 impulse = impulse,
-                relativeVelocity = (theirs != null ? theirs.velocity : Vector3.zero) - (own != null ? own.velocity : Vector3.zero),
                 contacts = new[] { new ContactPoint { point = point, normal = normal } }
             };
             foreach (GameObject go in Receivers(target))
