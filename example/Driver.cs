@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using GooglePlayGames;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -16,15 +17,18 @@ namespace Example
 {
     public static class Driver
     {
-        static int urlsSeen, errorsSeen, signInsSeen, boardsSeen, achievementsSeen;
+        static int urlsSeen, errorsSeen, signInsSeen, boardsSeen, achievementsSeen, scoresSeen, adsSeen;
         static bool quitSeen;
 
-        /// <summary>Starts the player: the save folder, the cross-promo list, a debug build or not, then scene 0.</summary>
-        public static void Launch(string saveFolder, string promoList, bool debugBuild = false)
+        /// <summary>Starts the player: the save folder, the cross-promo list, a debug build or not,
+        /// whether a sign-in succeeds and ads arrive, then scene 0.</summary>
+        public static void Launch(string saveFolder, string promoList, bool debugBuild = false, bool signedIn = false, bool ads = false)
         {
             Host.Reset();
             Debug.isDebugBuild = debugBuild;
-            urlsSeen = errorsSeen = 0;
+            PlayGamesPlatform.Instance.AcceptsSignIn = signedIn;
+            Advertisement.ReadyOnLoad = ads;
+            urlsSeen = errorsSeen = scoresSeen = adsSeen = 0;
             quitSeen = false;
             Application.persistentDataPath = saveFolder;
             System.IO.Directory.CreateDirectory(saveFolder);
@@ -150,6 +154,8 @@ namespace Example
             if (games.SignInAttempts > signInsSeen && !Social.localUser.authenticated) s.Append("sign-in: signed out, nothing to show\n");
             if (games.LeaderboardUIShown > boardsSeen) s.Append("leaderboards shown\n");
             if (games.AchievementsUIShown > achievementsSeen) s.Append("achievements shown\n");
+            for (; scoresSeen < games.ReportedScores.Count; scoresSeen++) s.Append("score reported to ").Append(games.ReportedScores[scoresSeen].Key).Append(": ").Append(games.ReportedScores[scoresSeen].Value).Append('\n');
+            for (; adsSeen < Advertisement.ShownPlacements.Count; adsSeen++) s.Append("ad shown: ").Append(Advertisement.ShownPlacements[adsSeen]).Append('\n');
             signInsSeen = games.SignInAttempts;
             boardsSeen = games.LeaderboardUIShown;
             achievementsSeen = games.AchievementsUIShown;

@@ -22,7 +22,7 @@ namespace Example
             t.bossPrefab.transform.localScale = Vector3.one * 2f;
             t.collectiblePrefab = Collectible();
             t.startRamp = t.startingSegment;
-            t.leftBlocker = B.Renderer("LeftBlocker", t.transform).gameObject;
+            t.leftBlocker = Box("LeftBlocker", t.transform, Vector3.zero, new Vector3(2f, 40f, 20f)).gameObject;
             t.leftBlocker.transform.position = new Vector3(-202f, 5f, 0f);
             t.chanceToSpawnFlyingEnemy = fly;
             t.chanceToSpawnGroundEnemy = ground;
@@ -153,14 +153,10 @@ namespace Example
             return B.Prefab(m.gameObject);
         }
 
-        // A barrier: two mines stacked under a Destructible parent that holds the barrier's own hit points.
+        // A barrier: two mines stacked under a Destructible parent that holds only the mines.
         static GameObject MineBarrier()
         {
-            S_EnemyReaper barrier = B.Add<S_EnemyReaper>("MineBarrier");
-            barrier.maxHitPoints = 2f;
-            barrier.score = 100;
-            barrier.hpBarOffset = Vector3.up * 3.5f;
-            GameObject root = barrier.gameObject;
+            GameObject root = B.Node("MineBarrier");
             root.tag = "Destructible";
             for (int i = 0; i < 2; i++)
             {

@@ -179,7 +179,10 @@ namespace Example
             garage.position = new Vector3(0f, -100f, 0f);
             gui.garageCamera = Cam("GarageCamera", garage, false);
             gui.garageCamera.transform.localPosition = new Vector3(0f, 2f, -8f);
+            gui.garageCamera.transform.localRotation = Quaternion.Euler(14f, 0f, 0f);
             S_RotateCamera orbit = gui.garageCamera.gameObject.AddComponent<S_RotateCamera>();
+            orbit.minXRotation = 5f;
+            orbit.maxXRotation = 45f;
             gui.garagedCar = Car.Build(garage, garage.position);
             gui.garagedCar.GetComponent<Rigidbody>().isKinematic = true;
             gui.garageCombustionShowcase = B.Particles("CombustionShowcase", garage);

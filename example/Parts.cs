@@ -66,7 +66,6 @@ namespace Example
                 float[] b = BaseStats[list];
                 float up = 1f + 0.3f * i;
                 s.stats = new CarHandling { mass = b[0], torque = b[1] * up, topSpeed = b[2] * up, handling = b[3] * up, jetpackCharge = b[4] * up, jetpackCooldown = b[5] / up, hitPoints = b[6] * up };
-                s.total = s.stats.handling + s.stats.hitPoints + s.stats.jetpackCharge + s.stats.jetpackCooldown + s.stats.topSpeed + s.stats.torque;
             }
             if (list == 7) s.longDescription = PropDescriptions[i];
             return s;

@@ -96,10 +96,10 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
         Advertisement.RemoveListener(this);
     }
 
-    // ---- Saving ----
+    #region Saving
 
     /**
-     * Reads both save files; a missing or unreadable one gives fresh data
+     * Reads both save files; a missing one gives fresh data
      **/
     private static void Load()
     {
@@ -142,28 +142,13 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
         {
             return null;
         }
-        try
-        {
-            return JsonSerializer.Deserialize<T>(File.ReadAllBytes(path), jsonOptions);
-        }
-        catch (Exception e)
-        {
-            Debug.Log("Unreadable save " + path + ": " + e.Message);
-            return null;
-        }
+        return JsonSerializer.Deserialize<T>(File.ReadAllBytes(path), jsonOptions);
     }
 
     private static void WriteFile(string fileName, object data)
     {
-        if (data == null)
-        {
-            return;
-        }
         Directory.CreateDirectory(Application.persistentDataPath);
-        //Written beside and moved over, so a cut-off write never leaves half a save
-        string path = FilePath(fileName);
-        File.WriteAllBytes(path + ".tmp", JsonSerializer.SerializeToUtf8Bytes(data, data.GetType(), jsonOptions));
-        File.Move(path + ".tmp", path, true);
+        File.WriteAllBytes(FilePath(fileName), JsonSerializer.SerializeToUtf8Bytes(data, data.GetType(), jsonOptions));
     }
 
     /**
@@ -217,8 +202,9 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
                 savedGames.CommitUpdate(game, update, data, (SavedGameRequestStatus commitStatus, ISavedGameMetadata saved) => { });
             });
     }
+    #endregion
 
-    // ---- Progress ----
+    #region Progress
 
     /**
      * XP needed to go from this level to the next
@@ -358,8 +344,9 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
         copy.daily = quest.daily;
         return copy;
     }
+    #endregion
 
-    // ---- Lootboxes ----
+    #region Lootboxes
 
     /**
      * Four random parts; each entry is a part type and a part index
@@ -390,15 +377,20 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
     }
 
     /**
-     * Tester's shortcut: ten lootboxes
+     * Tester's shortcut: ten lootboxes, in a debug build only
      **/
     public void DebugMenu()
     {
+        if (!Debug.isDebugBuild)
+        {
+            return;
+        }
         player.Lootboxes += 10;
         Save();
     }
+    #endregion
 
-    // ---- Ads ----
+    #region Ads
 
     public void RequestInterstitial()
     {
@@ -475,8 +467,9 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
             S_GUIManager.instance.UpdateWatchVideoAvailability(RewardedVideoReady());
         }
     }
+    #endregion
 
-    // ---- Cross-promo ----
+    #region Cross-promo
 
     /**
      * Reads the promo list (or the cached one when it can't be read), queues the first promo
@@ -552,4 +545,5 @@ public class DataManager : MonoBehaviour, IUnityAdsListener
         }
         return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(crossPromoListUrl)), address);
     }
+    #endregion
 }

@@ -42,6 +42,7 @@ public class S_AutoTurret : S_Weapon
 
     public override void Start()
     {
+        base.Start();
         currentAmmo = ammoCapacity;
         startLookDir = transform.localRotation;
     }

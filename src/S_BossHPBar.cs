@@ -21,6 +21,7 @@ public class S_BossHPBar : MonoBehaviour
         bossName.text = target.bossName;
 
         this.reaper = target;
+        enabled = true;
 
         holder.FadeIn();
     }
@@ -28,8 +29,8 @@ public class S_BossHPBar : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Once the boss dies the bar fades out a single time and turns itself off; SetUp must run
-        // first or reaper is null.
+        // Once the boss dies the bar fades out a single time and turns itself off until the next
+        // SetUp; SetUp must run first or reaper is null.
         if (reaper.GetAlive())
         {
             // Eases the x scale toward the HP ratio so damage shrinks the bar smoothly.

@@ -34,11 +34,11 @@ public class S_CarMeter : MonoBehaviour
 	private float current;
 
 	// Use this for initialization
-	void Start () 
+	void Awake () 
 	{
 		rt = slidingPanel.GetComponent<RectTransform>();
-		// The slide offset is added to this position, so Start must run before any SetValue call
-		// moves the panel.
+		// The slide offset is added to this position, taken when the meter wakes so that a
+		// SetValue in the same frame as its activation moves the panel.
 		startPosition = rt.localPosition;
 	}
 	

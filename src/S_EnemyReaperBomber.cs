@@ -110,7 +110,7 @@ public class S_EnemyReaperBomber : S_EnemyReaper
 						}
 						else if(remainingBombs == 0)
 						{
-							state = EnemyState.Retreating;
+							SwitchState(EnemyState.Retreating);
 						}
 					}
 				}

@@ -205,6 +205,7 @@ public class S_GUIManager : MonoBehaviour
         }
         else if (titleFlowState == TitleFlow.ReturningFromLevel)
         {
+            S_AudioManager.instance.PlayMusicMenu();
             welcomeCanvas.GetChild(0).GetComponent<S_GUIFadeInOut>().FadeOut();
 
             // Returning with lootboxes goes straight to the lootbox scene. Because the state is

@@ -496,9 +496,9 @@ public class S_GameHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Toggles pause. Any state other than InGame counts as paused here, so a call from another
-    /// state resumes the game. Resuming while a tutorial is open goes back to the 0.05 slow motion
-    /// the tutorial uses instead of full speed.
+    /// Toggles pause: InGame pauses and Paused resumes; any other state stays as it is. Resuming
+    /// while a tutorial is open goes back to the 0.05 slow motion the tutorial uses instead of
+    /// full speed.
     /// </summary>
     public void PauseGame() {
         S_AudioManager.instance.PlayMenuSlide();
@@ -509,7 +509,7 @@ public class S_GameHandler : MonoBehaviour {
             HideIngameGUI();
             ShowPauseMenu();
         }
-        else {
+        else if (state == GameFlow.Paused) {
             S_Car._instance.UnmuteEngine();
             state = GameFlow.InGame;
             if (S_TutorialCanvas.instance.Active()) {
@@ -1090,10 +1090,10 @@ public class S_GameHandler : MonoBehaviour {
     
     public void PickUpCollectible(S_Collectible collectible) {
         if (collectible.type == CollectibleType.HealthPack ||
+            collectible.type == CollectibleType.BonusSmall ||
             collectible.type == CollectibleType.BonusMedium ||
             collectible.type == CollectibleType.BonusLarge) {
-            // Pickups count only while InGame. The type check limits this to the three collectible
-            // types listed.
+            // Pickups count only while InGame, whatever their type.
             if (state == GameFlow.InGame) {
                 DataManager.player.TotalPowerCharges++;
 

@@ -133,9 +133,8 @@ public class S_LaserGun : S_Weapon
     //Used to update secondary weapon UI
     public override string GetCurrentString()
     {
-        // The times 50 assumes a capacity of 2 to read 0–100%; with the default of 1 a full laser
-        // shows 50.00%.
-        return "LASER : " + (currentAmmo * 50).ToString("F2") + "%";
+        // The share of capacity, 0–100%.
+        return "LASER : " + (currentAmmo / capacity * 100).ToString("F2") + "%";
     }
 
     //Gets the ratio of how much ammo has been left to use

@@ -81,7 +81,7 @@ public class S_Terrain : MonoBehaviour
     #region Monobehavior Functions
 	void Update ()
 	{
-        distance = Vector3.ProjectOnPlane(car.position - currentPosition, Vector3.up).x;
+        distance = Vector3.ProjectOnPlane(S_Car._instance.transform.position - currentPosition, Vector3.up).x;
         // Advances one 100-unit step only after the car is 300 units past the last step, and moves
         // currentPosition by 100 each time.
         if (distance > 300 && !spawnAllSegments)

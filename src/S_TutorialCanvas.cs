@@ -86,8 +86,7 @@ public class S_TutorialCanvas : MonoBehaviour
 
             string activeLocation = "Proxima Alpha";
 
-            // The inner break only leaves the j loop, so a later location with an active,
-            // unfinished quest replaces an earlier one.
+            // The first location with an active, unfinished quest is named.
             for(int i = 0; i < 5; i++)
             {
                 for(int j = 0; j < 3; j++)
@@ -95,6 +94,7 @@ public class S_TutorialCanvas : MonoBehaviour
                     if(DataManager.player.QuestActive(i,j) && !DataManager.player.QuestComplete(i, j))
                     {
                         activeLocation = S_GUIManager.instance.planet.targets[i].GetComponent<S_PlanetLocation>().locationName;
+                        i = 5;
                         break;
                     }
                 }

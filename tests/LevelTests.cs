@@ -48,9 +48,9 @@ public class LevelTests
     /// Launches, lets the menu give the locations their quests, then loads the location's level
     /// as the mission panel's Start does; tutorials are marked seen unless asked for.
     /// </summary>
-    static string Level(int level = 0, Action<PlayerData> setup = null, bool tutorials = false, string folder = null)
+    static string Level(int level = 0, Action<PlayerData> setup = null, bool tutorials = false, string folder = null, bool online = false)
     {
-        folder = World.Launch(folder);
+        folder = World.Launch(folder, online: online);
         DataManager.instance.UpdateQuests();
         P.LevelIndex = level;
         if (!tutorials) for (int i = 0; i < P.Tutorials.Length; i++) P.Tutorials[i] = true;
@@ -63,13 +63,13 @@ public class LevelTests
     }
 
     // A copy of one of the level's enemies (or its pickup) set up where the terrain would put one.
-    static GameObject Place(Func<S_Terrain, GameObject> prefab, float ahead, float height)
+    static GameObject Place(Func<S_Terrain, GameObject> prefab, float ahead, float height, CollectibleType kind = CollectibleType.BonusMedium)
     {
         GameObject go = Object.Instantiate(prefab(S_Terrain.instance));
         go.SetActive(false);
         Vector3 at = new Vector3(Car.transform.position.x + ahead, height, 0f);
         S_Collectible pickup = go.GetComponent<S_Collectible>();
-        if (pickup != null) pickup.Setup(at, CollectibleType.BonusMedium);
+        if (pickup != null) pickup.Setup(at, kind);
         else (go.GetComponent<S_EnemyReaper>() ?? go.GetComponentInChildren<S_EnemyReaper>()).Setup(at, Quaternion.Euler(0, -90, 0));
         return go;
     }
@@ -83,8 +83,16 @@ public class LevelTests
 
     static GameObject Turret(float ahead) { return Place(t => t.groundEnemies[1], ahead, 0f); }
 
-    // Backing off the start ramp's end: the car falls out of the world and the run ends.
-    static void ReverseOffTheEdge() { World.Run("press Decelerate", "wait 4", "release Decelerate", "wait 2.5"); }
+    // Where the terrain's segments lie, rearmost first.
+    static float[] Segments()
+    {
+        Transform segments = S_Terrain.instance.transform.GetChild(0);
+        return Enumerable.Range(0, segments.childCount).Select(i => segments.GetChild(i))
+            .Where(s => s.gameObject.activeSelf).Select(s => s.localPosition.x).OrderBy(x => x).ToArray();
+    }
+
+    // The run ends from the pause menu: Quit, then End run.
+    static void EndRun() { World.Run("press Pause", "wait 0.5", "press Quit", "wait 1", "press EndRun"); }
 
     // ---- The jobs ----
 
@@ -167,10 +175,7 @@ public class LevelTests
     public void L5_TerrainRecyclesTheRearSegmentAheadAndTheBossWaitsOnTheSecond()
     {
         Level();
-        Transform segments = S_Terrain.instance.transform.GetChild(0);
-        Func<float[]> placed = () => Enumerable.Range(0, segments.childCount).Select(i => segments.GetChild(i))
-            .Where(s => s.gameObject.activeSelf).Select(s => s.localPosition.x).OrderBy(x => x).ToArray();
-        Assert.Equal(new float[] { -200, -100, 0, 100, 200 }, placed());
+        Assert.Equal(new float[] { -200, -100, 0, 100, 200 }, Segments());
         S_EnemyReaper[] enemies = Object.FindObjectsOfType<S_EnemyReaper>();
         S_EnemyReaper boss = enemies.Single(e => e.bossName == "Reaper Scout Carrier");
         Assert.Equal(30f, boss.transform.position.x, 1);
@@ -178,7 +183,7 @@ public class LevelTests
         // Set down 305 m along the road: past 300 m the rearmost segment goes 100 m ahead.
         Car.transform.position = new Vector3(StartX + 305f, 1f, 0f);
         World.Run("wait 0.2");
-        Assert.Equal(new float[] { -100, 0, 100, 200, 300 }, placed());
+        Assert.Equal(new float[] { -100, 0, 100, 200, 300 }, Segments());
     }
 
     [Fact]
@@ -190,6 +195,7 @@ public class LevelTests
             int w = weapon;
             Level(0, p => p.equippedItems[5] = w);
             GameObject turret = Turret(12f);
+            if (w == 1) Assert.Equal("LASER : 100.00%", Text("Primary"));
             World.Run("press Weapons", "wait 3", "release Weapons");
             Assert.False(turret.activeSelf, Example.Car.Weapons[w]);
             Assert.Equal(100, Score);
@@ -214,7 +220,8 @@ public class LevelTests
             Level(0, p => p.equippedItems[7] = weapon);
             GameObject turret = Turret(10f);
             if (weapon == 4) World.Run("press Bombs", "wait 3", "release Bombs");
-            else World.Run("wait 3");
+            else Assert.Equal("ROUNDS : 30", Text("Secondary"));
+            if (weapon == 5) World.Run("wait 3");
             Assert.False(turret.activeSelf, Example.Car.Weapons[weapon]);
             Assert.Equal(100, Score);
         }
@@ -247,6 +254,29 @@ public class LevelTests
         Assert.Equal(2, P.TotalKills);
         World.Run("wait 2.5");
         Assert.Equal(500, Score);
+
+        // A bomber retreats for the whole of retreatingDuration after each bombing run.
+        Level();
+        S_EnemyReaper bomber = Place(t => t.enemies[1], 15f, 8f).GetComponent<S_EnemyReaper>();
+        string states = "";
+        for (int i = 0; i < 170; i++)
+        {
+            World.Run("wait 0.1");
+            states += bomber.state == EnemyState.Retreating ? "R" : "-";
+        }
+        Assert.Equal(2, Regex.Matches(states, "R+").Count);
+        Assert.All(Regex.Matches(states, "R+"), run => Assert.InRange(run.Length, 39, 41));
+
+        // A shot mine barrier goes whole and scores its mine once.
+        Level();
+        GameObject barrier = Place(t => t.barriers[0], 15f, 0f);
+        World.Run("press Weapons", "wait 1.5", "release Weapons", "wait 2.5");
+        Assert.False(barrier.activeSelf);
+        // Its two mines go up together: 50 each and a double kill.
+        Assert.Equal(400, Score);
+        World.Run("press Accelerate", "wait 3");
+        Assert.Equal(400, Score);
+        Assert.Equal(2, P.TotalKills);
     }
 
     [Fact]
@@ -264,6 +294,14 @@ public class LevelTests
         Assert.Equal(75, Percent("Hitpoints"));
         Assert.Equal("1 / 5", Text("QuestValue2"));
         Assert.Equal(1, P.TotalPowerCharges);
+
+        // The small one, the one the terrain spawns most: 250 points and 5 healing.
+        GameObject small = Place(t => t.collectiblePrefab, 10f, 1.5f, CollectibleType.BonusSmall);
+        World.Run("press Accelerate", "wait 1.5", "release Accelerate", "wait 2.5");
+        Assert.False(small.activeSelf);
+        Assert.Equal(750, Score);
+        Assert.Equal(80, Percent("Hitpoints"));
+        Assert.Equal("2 / 5", Text("QuestValue2"));
     }
 
     [Fact]
@@ -303,6 +341,15 @@ public class LevelTests
         Assert.True(Car.transform.position.x > x);
         World.Run("key Escape down", "key Escape up", "wait 1");
         Assert.True(Up("PauseMenu"));
+
+        // Pause pressed while the HUD fades after a death leaves the run over.
+        World.Run("press Resume", "wait 1");
+        Car.Damage(Mathf.Infinity);
+        World.Run("wait 0.1", "press Pause", "wait 3");
+        Assert.Equal(GameFlow.Lost, Handler.state);
+        Assert.True(Up("DeathMenu"));
+        Assert.False(Up("LeftButtons"));
+        Assert.False(Up("PauseMenu"));
     }
 
     [Fact]
@@ -362,15 +409,17 @@ public class LevelTests
     [Fact]
     public void L14_DeathCountsXpLevelsUpKeepsBestsReportsSavesAndShowsAReadyAd()
     {
+        // Signed in, with ads that arrive when asked for.
         string folder = Level(0, p =>
         {
             p.XP = 980;
+            p.BonusXp = 40;
             DataManager.instance.triesSinceLastInterstitial = 3;
-            PlayGamesPlatform.Instance.SignInForTests(true);
-            Advertisement.MakeReadyForTests(DataManager.interstitialPlacement);
-        });
-        Place(t => t.collectiblePrefab, -6f, 1.5f);
-        ReverseOffTheEdge();
+        }, online: true);
+        Place(t => t.collectiblePrefab, 6f, 1.5f);
+        World.Run("press Accelerate", "wait 2", "release Accelerate");
+        EndRun();
+        World.Run("wait 3");
         Assert.True(Car.GetDead());
         Assert.True(Up("DeathMenu"));
         int metres = P.Distances[0];
@@ -380,10 +429,12 @@ public class LevelTests
         Assert.Equal("0", Text("DeathKills"));
         Assert.Equal("500", Text("BestScore"));
         Assert.Equal(metres + "m", Text("BestDistance"));
-        // 980 + metres + 500 / 10 passes 1000: level 2 and a lootbox.
+        // 980 + metres + 500 / 10 + the 40 bonus XP from duplicate parts passes 1000: level 2 and
+        // a lootbox; the bonus XP is paid out.
         Assert.Equal("2", Text("PlayerLevel"));
         Assert.Equal(P.XP + " / 2000", Text("PlayerXP"));
-        Assert.InRange(P.XP, 980 + metres - 1 + 50 - 1000, 980 + metres + 50 - 1000);
+        Assert.InRange(P.XP, 980 + metres - 1 + 50 + 40 - 1000, 980 + metres + 50 + 40 - 1000);
+        Assert.Equal(0, P.BonusXp);
         Assert.Equal("1", Text("PlayerLootboxes"));
         Assert.Contains(new KeyValuePair<string, long>(GPGSIds.leaderboard_max_distance_traveled, metres), PlayGamesPlatform.Instance.ReportedScores);
         Assert.Contains(new KeyValuePair<string, long>(GPGSIds.leaderboard_lv_1, 500), PlayGamesPlatform.Instance.ReportedScores);
@@ -413,6 +464,10 @@ public class LevelTests
         Assert.False(Car.GetDead());
         Assert.True(Car.transform.position.x > x + 20);
         Assert.Equal("Score: 0, Distance: " + Mathf.CeilToInt(Car.transform.position.x - StartX) + "m", Text("Score"));
+        // The terrain moves on ahead of the new car.
+        Car.transform.position = new Vector3(StartX + 305f, 1f, 0f);
+        World.Run("wait 0.2");
+        Assert.Equal(new float[] { -100, 0, 100, 200, 300 }, Segments());
     }
 
     [Fact]
@@ -492,6 +547,18 @@ public class LevelTests
         Assert.Equal("Speed " + Mathf.RoundToInt(Car.HorizontalSpeed) + "km/h", Text("Speed"));
         Assert.InRange(Car.HorizontalSpeed, 5f, 25f);
         Assert.InRange(int.Parse(Text("FPS").Substring("FPS: ".Length)), 58, 60);
+
+        // Each boss in turn brings the bar up, and its death takes it away.
+        Level();
+        for (int i = 0; i < 2; i++)
+        {
+            S_EnemyReaper boss = Place(t => t.bossPrefab, 20f, 8f).GetComponent<S_EnemyReaper>();
+            World.Run("wait 1.5");
+            Assert.True(Up("BossBar"));
+            boss.Damage(Mathf.Infinity);
+            World.Run("wait 1.5");
+            Assert.False(Up("BossBar"));
+        }
     }
 
     [Fact]

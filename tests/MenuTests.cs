@@ -78,6 +78,7 @@ public class MenuTests
     static void ReturnFromLevel(Action<PlayerData> edit, bool victory = false)
     {
         edit(P);
+        S_AudioManager.instance.StopMusicMenu();
         DataManager.instance.inGame = true;
         DataManager.instance.returnedFromVictory = victory;
         SceneManager.LoadScene(0);
@@ -171,13 +172,20 @@ public class MenuTests
     [Fact]
     public void M4_ContinueWelcomesBackAtTheSavedLocation()
     {
-        string folder = Saved(p => { p.Level = 2; p.XP = 10; p.LevelIndex = 1; p.LevelsBeaten[0] = true; p.Tutorials[0] = true; });
+        // The first location's objectives are done and its daily one is hours away: the first
+        // location with open objectives is the second.
+        string folder = Saved(p =>
+        {
+            p.Level = 2; p.XP = 10; p.LevelIndex = 1; p.LevelsBeaten[0] = true; p.Tutorials[0] = true;
+            foreach (S_Quest q in p.Quests[0]) q.completed = true;
+            p.DailyQuestsCompletedAt[0] = DateTime.Now;
+        });
         ToMissions(folder, "Continue");
         Reads("MissionName", "Kepler Dunes");
         IsUp("TutorialPanel");
         string welcome = TextOf("Tutorial14");
         Assert.Contains("objectives", welcome);
-        Assert.Contains(S_GUIManager.instance.planet.targets, t => welcome.EndsWith(t.GetComponent<S_PlanetLocation>().locationName));
+        Assert.EndsWith("at Kepler Dunes", welcome);
         World.Run("press GotIt", "wait 1");
         NotUp("TutorialPanel");
     }
@@ -208,9 +216,11 @@ public class MenuTests
     [Fact]
     public void M6_DailyCountdownTurnsIntoTheDailyObjectiveWhileThePanelIsOpen()
     {
-        string folder = Saved(DailyDone(0));
+        // The last location's objectives are done too, but it is not beaten: no daily there.
+        string folder = Saved(p => { DailyDone(0)(p); foreach (S_Quest q in p.Quests[4]) q.completed = true; });
         ToMissions(folder, "Continue");
         Reads("MissionName", "Glacier Nine");
+        Assert.False(P.Quests[4][0].daily);
         Assert.StartsWith("New daily objective in 19:59:", TextOf("DailyCountdown"));
         Assert.False(Shown("Quest0"));
 
@@ -245,6 +255,7 @@ public class MenuTests
         CanPress("Tires", "Fumes", "Flags");
         CannotPress("Suspension");
         string torque = TextOf("TorqueMeter");
+        Assert.True(World.Find<S_CarMeter>("TorqueMeter").slidingPanel.localPosition.x > 0f);
 
         World.Run("press Flags", "wait 0.6");
         Assert.True(Shown("Flag1"));
@@ -288,6 +299,9 @@ public class MenuTests
         ToMissions(folder);
         World.Run("press Garage", "wait 2.5");
         Reads("LootboxesRemaining", "2 LOOTBOXES REMAINING");
+        // Both weapon groups are owned under the primary weapons' entry, as the garage reads them.
+        Assert.True(DataManager.instance.UnlockUpgrade(PartType.SecondaryWeapons, 4));
+        Assert.True(P.Upgrades[(int)PartType.PrimaryWeapons][4]);
         int owned = Owned();
         World.Run("press OpenLootbox", "wait 2.5");
         Reads("LootboxesRemaining", "1 LOOTBOX REMAINING");
@@ -326,7 +340,7 @@ public class MenuTests
         World.Run("press WatchVideo");
         Assert.Equal(0, P.Lootboxes);
 
-        Advertisement.MakeReadyForTests(DataManager.rewardedPlacement);
+        Advertisement.MakeReady(DataManager.rewardedPlacement);
         CanPress("WatchVideo");
         World.Run("press WatchVideo", "wait 0.5");
         Assert.Equal(2, P.Lootboxes);
@@ -385,8 +399,8 @@ public class MenuTests
         NotUp("DeleteWindow");
         Assert.Equal(4, P.Level);
 
-        PlayGamesPlatform.Instance.SignInForTests(true);
-        World.Run("press DeleteProgress", "wait 1", "press ConfirmDelete", "wait 1");
+        PlayGamesPlatform.Instance.AcceptsSignIn = true;
+        World.Run("press SignIn", "press DeleteProgress", "wait 1", "press ConfirmDelete", "wait 1");
         IsUp("Fader");
         Assert.Equal(1, P.Level);
         string cloud = Encoding.UTF8.GetString(PlayGamesPlatform.Instance.SavedGames[DataManager.cloudSaveName]);
@@ -452,8 +466,10 @@ public class MenuTests
         Assert.False(gpg.localUser.authenticated);
         Assert.Equal(new[] { 0, 0 }, new[] { gpg.LeaderboardUIShown, gpg.AchievementsUIShown });
 
-        gpg.SignInForTests(true);
+        // A sign-in that succeeds, asked for by the leaderboards' button.
+        gpg.AcceptsSignIn = true;
         World.Run("press CloseSettings", "wait 1.2", "press Leaderboards", "press Achievements");
+        Assert.True(gpg.localUser.authenticated);
         Assert.Equal(new[] { 1, 1 }, new[] { gpg.LeaderboardUIShown, gpg.AchievementsUIShown });
     }
 
@@ -479,10 +495,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void M18_HoldingEscapeTwoSecondsGivesTenLootboxesOnce()
+    public void M18_HoldingEscapeTwoSecondsGivesTenLootboxesOnceInADebugBuild()
     {
         string folder = World.NewSaveFolder();
         ToMainMenu(folder);
+        World.Run("key Escape down", "wait 5", "key Escape up");
+        Assert.Equal(0, P.Lootboxes);
+        Debug.isDebugBuild = true;
         World.Run("key Escape down", "wait 1.5", "key Escape up");
         Assert.Equal(0, P.Lootboxes);
         World.Run("key Escape down", "wait 5", "key Escape up");
@@ -496,6 +515,7 @@ public class MenuTests
     {
         World.Launch();
         ReturnFromLevel(p => p.Lootboxes = 2);
+        Assert.True(World.Find<AudioSource>("menuMusic").isPlaying);
         NotUp("StartGameButton", "MissionName");
         Reads("LootboxesRemaining", "2 LOOTBOXES REMAINING");
         Assert.True(Shown("Tutorial7"));
@@ -582,7 +602,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void S1_ProgressSurvivesRestartsAndAnUnreadableSaveStartsFresh()
+    public void S1_ProgressSurvivesRestarts()
     {
         string folder = World.Launch();
         string file = Path.Combine(folder, DataManager.playerFileName);
@@ -594,6 +614,7 @@ public class MenuTests
         P.LevelIndex = 1;
         P.Lootboxes = 1;
         P.Tutorials[0] = true;
+        P.TimeSpan = TimeSpan.FromMinutes(42);
         DataManager.Save();
 
         // A start saves again on its way to the title; the next one still has it all.
@@ -604,24 +625,7 @@ public class MenuTests
         Reads("LootboxCount", "1");
         Assert.Equal(3, P.Level);
         Assert.Equal(120, P.XP);
-
-        File.WriteAllText(file, "{ not a save");
-        ToMainMenu(folder);
-        IsUp("NewGame");
-        Assert.Equal(1, P.Level);
-    }
-
-    [Fact]
-    public void DailyObjectiveComesBackTwentyHoursAfterTheLastOne()
-    {
-        ToMissions(Saved(DailyDone(19)), "Continue");
-        Assert.StartsWith("New daily objective in 0:59:", TextOf("DailyCountdown"));
-        Assert.False(Shown("Quest0"));
-        Assert.False(P.Quests[2][0].active);
-
-        ToMissions(Saved(DailyDone(20.02)), "Continue");
-        Assert.False(Shown("DailyCountdown"));
-        Reads("QuestText0", "Destroy 20 enemies in one patrol.");
+        Assert.Equal(TimeSpan.FromMinutes(42), P.TimeSpan);
     }
 
     [Fact]

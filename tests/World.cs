@@ -16,11 +16,11 @@ public static class World
         return Path.Combine(Path.GetTempPath(), "patrol-tests", Guid.NewGuid().ToString("N"));
     }
 
-    /// <summary>Starts the game on scene 0; no cross-promo unless asked for.</summary>
-    public static string Launch(string saveFolder = null, bool promo = false)
+    /// <summary>Starts the game on scene 0; no cross-promo, sign-in or ads unless asked for.</summary>
+    public static string Launch(string saveFolder = null, bool promo = false, bool online = false)
     {
         saveFolder = saveFolder ?? NewSaveFolder();
-        Driver.Launch(saveFolder, promo ? Promos : "");
+        Driver.Launch(saveFolder, promo ? Promos : "", false, online, online);
         return saveFolder;
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Advertisements.Advertisement (Unity Ads 3.x): no ad network here, so no ad is ready unless a test makes one ready; a shown ad finishes at once.
+// Stand-in for UnityEngine.Advertisements.Advertisement (Unity Ads 3.x): no ad network here, so no ad is ready unless the example's --ads option or a test makes one ready; a shown ad finishes at once.
 using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
@@ -13,6 +13,9 @@ namespace UnityEngine.Advertisements
         public static readonly List<string> ShownPlacements = new List<string>();
 
         public static bool isInitialized { get; private set; }
+
+        // Whether every loaded ad arrives at once (the example's --ads option).
+        public static bool ReadyOnLoad;
 
         public static void Initialize(string gameId, bool testMode)
         {
@@ -29,10 +32,11 @@ namespace UnityEngine.Advertisements
             listeners.Remove(listener);
         }
 
-        // With no network behind it, the asked-for ad never arrives.
+        // With no network behind it, the asked-for ad arrives only when ReadyOnLoad says so.
         public static void Load(string placementId)
         {
             LoadRequests.Add(placementId);
+            if (ReadyOnLoad) MakeReady(placementId);
         }
 
         public static bool IsReady(string placementId)
@@ -55,10 +59,11 @@ namespace UnityEngine.Advertisements
             LoadRequests.Clear();
             ShownPlacements.Clear();
             isInitialized = false;
+            ReadyOnLoad = false;
         }
 
-        // Test-only: an ad arrives for the placement, and the listeners are told it is ready.
-        public static void MakeReadyForTests(string placementId)
+        // An ad arrives for the placement, and the listeners are told it is ready.
+        public static void MakeReady(string placementId)
         {
             if (!ready.Add(placementId)) return;
             foreach (IUnityAdsListener listener in listeners.ToArray()) listener.OnUnityAdsReady(placementId);

@@ -1,4 +1,4 @@
-// Stand-in for GooglePlayGames.PlayGamesPlatform (Google Play Games plugin): sign-in, leaderboards, achievements, events and saved games, recorded instead of sent.
+// Stand-in for GooglePlayGames.PlayGamesPlatform (Google Play Games plugin): sign-in, leaderboards, achievements, events and saved games; scores, shown screens and saved games are recorded instead of sent.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -15,10 +15,12 @@ namespace GooglePlayGames
         private static PlayGamesPlatform instance;
         private bool signedIn;
 
+        // Whether a sign-in succeeds: no account on this machine unless the example's --signed-in
+        // option or a test says there is one.
+        public bool AcceptsSignIn;
+
         // What the service was sent while signed in, for tests to read.
         public readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
-        public readonly List<string> UnlockedAchievements = new List<string>();
-        public readonly Dictionary<string, uint> IncrementedEvents = new Dictionary<string, uint>();
         public readonly Dictionary<string, byte[]> SavedGames = new Dictionary<string, byte[]>();
         public int LeaderboardUIShown;
         public int AchievementsUIShown;
@@ -38,23 +40,16 @@ namespace GooglePlayGames
             Social.Active = Instance;
         }
 
-        // Test-only: true signs the player in at once and lets later sign-ins succeed; false signs out.
-        // Nothing in the game calls it, so a plain run stays signed out.
-        public void SignInForTests(bool signIn)
-        {
-            signedIn = signIn;
-        }
-
         public ILocalUser localUser { get { return this; } }
         public IEventsClient Events { get { return this; } }
         public ISavedGameClient SavedGame { get { return this; } }
 
         bool ILocalUser.authenticated { get { return signedIn; } }
 
-        // No account on this machine: sign-in fails unless a test has signed in.
         void ILocalUser.Authenticate(Action<bool> callback)
         {
             SignInAttempts++;
+            signedIn = signedIn || AcceptsSignIn;
             if (callback != null) callback(signedIn);
         }
 
@@ -66,7 +61,6 @@ namespace GooglePlayGames
 
         public void UnlockAchievement(string achievementID, Action<bool> callback)
         {
-            if (signedIn && !UnlockedAchievements.Contains(achievementID)) UnlockedAchievements.Add(achievementID);
             if (callback != null) callback(signedIn);
         }
 
@@ -82,9 +76,6 @@ namespace GooglePlayGames
 
         void IEventsClient.IncrementEvent(string eventId, uint stepsToIncrement)
         {
-            if (!signedIn) return;
-            IncrementedEvents.TryGetValue(eventId, out uint count);
-            IncrementedEvents[eventId] = count + stepsToIncrement;
         }
 
         // One device, so there is never a conflict to resolve: opening hands back the file.

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Time: scaled game time advanced by the Host's frames; real time
-// (realtimeSinceStartup, unscaledDeltaTime) advances by each frame's own length.
+// (realtimeSinceStartup) advances by each frame's own length.
 namespace UnityEngine
 {
     public static class Time
@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
 
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
@@ -16,7 +15,6 @@ namespace UnityEngine
         internal static void BeginFrame(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             realtimeSinceStartup += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
@@ -26,7 +24,7 @@ namespace UnityEngine
         {
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
-            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
+            deltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
         }
     }

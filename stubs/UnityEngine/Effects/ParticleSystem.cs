@@ -7,9 +7,7 @@ namespace UnityEngine
     {
         public struct MinMaxCurve
         {
-            public float constant { get; set; }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve { constant = constant }; }
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(); }
         }
 
         public struct MinMaxGradient

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Physics, RaycastHit, Collision and ContactPoint: plain physics, no
 // solver. Bodies integrate forces and gravity within their constraints; static colliders hold them
-// up; wheels drive, brake and keep their body upright on the ground; triggers and collisions raise
+// up, or stop them where they stand higher than a step; wheels drive, brake and keep their body upright on the ground; triggers and collisions raise
 // their messages (minus the layer pairs ignored); ray, sphere-cast and overlap queries test sphere,
 // capsule and box colliders.
 using System.Collections.Generic;
@@ -293,8 +293,8 @@ namespace UnityEngine
                     }
                     Vector3 normal = Vector3.up;
                     Vector3 impulse = Vector3.zero;
-                    if (ry == null) impulse = RestOn(rx, x, y, out normal);
-                    else if (rx == null) impulse = RestOn(ry, y, x, out normal);
+                    if (ry == null) impulse = RestOn(rx, x, y, dt, out normal);
+                    else if (rx == null) impulse = RestOn(ry, y, x, dt, out normal);
                     else impulse = (rx.velocity - ry.velocity) * (rx.mass * ry.mass / Mathf.Max(1e-6f, rx.mass + ry.mass));
                     string message = first ? "OnCollisionEnter" : "OnCollisionStay";
                     Vector3 contact = Lowest(x);
@@ -352,8 +352,10 @@ namespace UnityEngine
         }
 
         // Moves a body up out of a static collider, by the deepest of its bottom points (five along a
-        // sphere or capsule, a box's corners), and takes away its speed into the surface there.
-        static Vector3 RestOn(Rigidbody body, Collider own, Collider ground, out Vector3 normal)
+        // sphere or capsule, a box's corners), and takes away its speed into the surface there. One
+        // that stands more than a step above the body's bottom is a wall: the body goes back the way
+        // it came this step, and loses its speed into the wall.
+        static Vector3 RestOn(Rigidbody body, Collider own, Collider ground, float dt, out Vector3 normal)
         {
             normal = Vector3.up;
             List<Vector3> bottom = new List<Vector3>();
@@ -371,7 +373,13 @@ namespace UnityEngine
                     normal = n;
                 }
             }
-            if (lift > 0f) body.transform.position += Vector3.up * lift;
+            Vector3 across = Vector3.ProjectOnPlane(body.velocity, Vector3.up);
+            if (lift > 1f && across != Vector3.zero)
+            {
+                normal = -across.normalized;
+                body.transform.position -= across * dt;
+            }
+            else if (lift > 0f) body.transform.position += Vector3.up * lift;
             float into = Vector3.Dot(body.velocity, normal);
             if (into >= 0f) return Vector3.zero;
             body.velocity -= normal * into;

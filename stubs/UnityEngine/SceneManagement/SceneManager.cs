@@ -5,7 +5,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
@@ -16,7 +15,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            return new Scene { name = Host.ActiveSceneName, buildIndex = Host.ActiveSceneIndex };
+            return new Scene { name = Host.ActiveSceneName };
         }
     }
 }
