@@ -19,7 +19,7 @@ namespace GooglePlayGames
         // option or a test says there is one.
         public bool AcceptsSignIn;
 
-        // What the service was sent while signed in, for tests to read.
+        // What the service was sent while signed in, for the example and tests to read.
         public readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
         public readonly Dictionary<string, byte[]> SavedGames = new Dictionary<string, byte[]>();
         public int LeaderboardUIShown;
