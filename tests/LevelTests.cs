@@ -220,8 +220,11 @@ public class LevelTests
             Level(0, p => p.equippedItems[7] = weapon);
             GameObject turret = Turret(10f);
             if (weapon == 4) World.Run("press Bombs", "wait 3", "release Bombs");
-            else Assert.Equal("ROUNDS : 30", Text("Secondary"));
-            if (weapon == 5) World.Run("wait 3");
+            else
+            {
+                Assert.Equal("ROUNDS : 30", Text("Secondary"));
+                World.Run("wait 3");
+            }
             Assert.False(turret.activeSelf, Example.Car.Weapons[weapon]);
             Assert.Equal(100, Score);
         }
@@ -264,8 +267,9 @@ public class LevelTests
             World.Run("wait 0.1");
             states += bomber.state == EnemyState.Retreating ? "R" : "-";
         }
-        Assert.Equal(2, Regex.Matches(states, "R+").Count);
-        Assert.All(Regex.Matches(states, "R+"), run => Assert.InRange(run.Length, 39, 41));
+        MatchCollection retreats = Regex.Matches(states, "R+");
+        Assert.Equal(2, retreats.Count);
+        Assert.All(retreats, run => Assert.InRange(run.Length, 39, 41));
 
         // A shot mine barrier goes whole and scores its mine once.
         Level();
@@ -452,7 +456,9 @@ public class LevelTests
     public void L15_ResurrectPutsANewCarOnTheRoadThatTheHudDrives()
     {
         Level();
-        World.Run("press Accelerate", "wait 1", "release Accelerate", "press Pause", "wait 0.5", "press Quit", "wait 1", "press EndRun", "wait 2.5");
+        World.Run("press Accelerate", "wait 1", "release Accelerate");
+        EndRun();
+        World.Run("wait 2.5");
         S_Car dead = Car;
         Assert.True(dead.GetDead());
         World.Run("press Resurrect", "wait 1");
