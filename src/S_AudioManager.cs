@@ -82,6 +82,7 @@ public class S_AudioManager : MonoBehaviour {
     private bool fadeInSound = false;
 
     private float explosionCD = 0;
+    private Coroutine countPoints;
     private void Update() {
         // Ramps music from silence to the saved volume over about one second; with saved volume 0
         // it never advances.
@@ -171,15 +172,19 @@ public class S_AudioManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The PlayCount coroutine plays the start clip, then the loop once the start clip ends.
+    /// The PlayCount coroutine plays the start clip, then the loop once the start clip ends. A stop
+    /// before then cancels the loop.
     /// </summary>
     public void PlayCountPoints() {
         if (!countPointsLevelLoop.isPlaying) {
-            StartCoroutine(PlayCount());
+            countPoints = StartCoroutine(PlayCount());
         }
     }
 
     public void StopCountPoints() {
+        if (countPoints != null) {
+            StopCoroutine(countPoints);
+        }
         if (countPointsLevelLoop.isPlaying) {
             countPointsLevelLoop.Stop();
             countPointsLevelEnd.Play();
@@ -282,6 +287,7 @@ public class S_AudioManager : MonoBehaviour {
     public void PlayLaserEnd() {
         if (laserLoop.isPlaying) {
             laserEnd.Play();
+            laserLoop.Stop();
         }
     }
 

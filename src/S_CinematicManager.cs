@@ -16,7 +16,7 @@ public class S_CinematicManager : MonoBehaviour
 	
 	void Update () 
 	{
-		// Begin can run more than once; after the first call Camera.main may no longer find the
+		// Begin can run more than once; after the first call Camera.main no longer finds the
 		// disabled camera.
 		if(Input.GetKeyDown(KeyCode.Backspace))
 			Begin();
@@ -76,7 +76,8 @@ public class S_CinematicManager : MonoBehaviour
 
 	private void Begin()
 	{
-		Camera.main.gameObject.SetActive(false);
+		if(Camera.main != null)
+			Camera.main.gameObject.SetActive(false);
 		if(anim != null)
 			anim.enabled = true;
 	}

@@ -7,7 +7,7 @@ public class S_ConstantRotate : MonoBehaviour
 
 	private void Update()
 	{
-		// Spins at a fixed 100 degrees per scaled second; the speed field is not read.
-		transform.Rotate(Vector3.up, S_Timekeeper.instance.deltaTime * 100);
+		// Spins at speed degrees per second of unscaled time.
+		transform.Rotate(Vector3.up, S_Timekeeper.instance.deltaTime * speed);
 	}
 }

@@ -469,6 +469,8 @@ public class S_GUIManager : MonoBehaviour
     {
         yield return new WaitForSeconds(2.5f);
         NextMission();
+        // At the last mission NextMission does not move, so the lock is lifted here.
+        previousMissionButton.interactable = true;
     }
 
     public void HideMissionPanel()
@@ -1462,7 +1464,7 @@ public class S_GUIManager : MonoBehaviour
         else if (titleFlowState == TitleFlow.LevelStarting)
         {
             mainCamera.fieldOfView = Mathf.Lerp(mainCamera.fieldOfView, 50f, Time.deltaTime);
-            mainCamera.transform.Translate(mainCamera.transform.forward * Time.deltaTime / 3f);
+            mainCamera.transform.Translate(Vector3.forward * Time.deltaTime / 3f);
             planetOutline.localScale += Vector3.one * Time.deltaTime;
         }
         else

@@ -9,17 +9,18 @@ public class S_RotateCamera : MonoBehaviour
 
     bool draggin;
     Vector3 previousMousePos;
-    public float minXRotation = 85;
-    public float maxXRotation = 270;
+    public float minXRotation = -90;
+    public float maxXRotation = 85;
     void Update()
     {
         if (draggin)
         {
             Vector3 dif = Input.mousePosition - previousMousePos;
             float xRotation =  transform.rotation.eulerAngles.x;
+            if (xRotation > 180) xRotation -= 360;
 
-            // Five pixels of drag per degree. The pitch is clamped to the
-            // minXRotation..maxXRotation range of the Euler x angle.
+            // Five pixels of drag per degree. The pitch, read from -180 to 180, is clamped to the
+            // minXRotation..maxXRotation range.
             xRotation = Mathf.Clamp(xRotation - dif.y / 5, minXRotation, maxXRotation);
 
             transform.rotation = Quaternion.Euler(

@@ -39,9 +39,8 @@ public class S_Timekeeper : MonoBehaviour
                 return Time.deltaTime / Time.timeScale;
             else
             {
-                // With time stopped, the delta comes from the real-time clock instead. This
-                // depends on Update having stored the previous frame's real time.
-                return Time.realtimeSinceStartup - prevRealTime;
+                // With time stopped, the delta is the frame's own unscaled length.
+                return Time.unscaledDeltaTime;
             }
         }
     }

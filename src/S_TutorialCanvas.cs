@@ -40,9 +40,10 @@ public class S_TutorialCanvas : MonoBehaviour
 
     public void ShowTutorial(int index)
     {
-        // Index 14 is a welcome-back message. It is shown directly, outside the fade, queue and
-        // time-slowdown path, though it still goes on through the tutorial-flag check below.
-        if (index == 14)
+        // Index 14 is a welcome-back message. Its text is set and shown here, and it still goes on
+        // through the tutorial-flag check below; while another pop-up is open it waits in the queue
+        // instead.
+        if (index == 14 && !tutorialActive)
         {
             currentActiveIndex = index;
 
@@ -180,7 +181,8 @@ public class S_TutorialCanvas : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
 
-        if (queuedTutorials.Count > 0)
+        // A queued tutorial seen in the meantime shows nothing, so the next one is tried.
+        while (queuedTutorials.Count > 0 && !tutorialActive)
         {
             ShowTutorial(queuedTutorials[0]);
             queuedTutorials.RemoveAt(0);

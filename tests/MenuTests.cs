@@ -188,6 +188,15 @@ public class MenuTests
         Assert.EndsWith("at Kepler Dunes", welcome);
         World.Run("press GotIt", "wait 1");
         NotUp("TutorialPanel");
+
+        // With the mission panel's tutorial still unseen, the welcome back waits behind it.
+        ToMissions(Saved(p => { p.Level = 2; p.XP = 10; }), "Continue");
+        Assert.True(Shown("Tutorial0"));
+        Assert.False(Shown("Tutorial14"));
+        World.Run("press GotIt", "wait 1.8");
+        Assert.True(P.Tutorials[0]);
+        Assert.True(Shown("Tutorial14"));
+        IsUp("TutorialPanel");
     }
 
     [Fact]
@@ -283,6 +292,13 @@ public class MenuTests
         float yaw = cam.eulerAngles.y;
         World.Run("mouse 0 0", "press DragCamera", "mouse 50 0", "release DragCamera", "mouse 100 0");
         Assert.Equal(Mathf.Repeat(yaw + 10f, 360f), cam.eulerAngles.y, 1);
+        // With the script's own range the pitch turns on both sides of level.
+        S_RotateCamera orbit = cam.GetComponent<S_RotateCamera>(), own = new GameObject().AddComponent<S_RotateCamera>();
+        orbit.minXRotation = own.minXRotation;
+        orbit.maxXRotation = own.maxXRotation;
+        cam.rotation = Quaternion.Euler(-10f, yaw, 0f);
+        World.Run("press DragCamera", "mouse 100 50", "release DragCamera");
+        Assert.Equal(340f, cam.eulerAngles.x, 1);
 
         World.Run("press GarageBack", "wait 2.5");
         Assert.False(Shown("GarageCanvas"));

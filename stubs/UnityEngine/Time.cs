@@ -8,6 +8,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
 
         public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
@@ -16,6 +17,7 @@ namespace UnityEngine
         {
             frameCount++;
             realtimeSinceStartup += dt;
+            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
@@ -24,7 +26,7 @@ namespace UnityEngine
         {
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
-            deltaTime = time = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
         }
     }
