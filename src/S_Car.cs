@@ -186,6 +186,10 @@ public class S_Car : MonoBehaviour
         {
             hasRadar = true;
         }
+        else
+        {
+            hasRadar = false;
+        }
 
         if(DataManager.player.equippedItems[8] == 2)
         {
@@ -195,6 +199,7 @@ public class S_Car : MonoBehaviour
         }
         else
         {
+            hasShield = false;
             shieldSystem.Stop();
         }
 
@@ -1043,7 +1048,7 @@ public class S_Car : MonoBehaviour
         for (int i = 0; i < enemyCount; i++)
         {
             Vector3 enemyPos = enemiesDetected[i].transform.position;
-            Vector3 enemyDirection = (enemyPos - transform.position);
+            Vector3 enemyDirection = (enemyPos - origin);
             float angle = Vector3.Angle(enemyDirection, direction);
             if (angle < lowestAngle && angle < range)
             {

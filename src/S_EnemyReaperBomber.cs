@@ -95,7 +95,7 @@ public class S_EnemyReaperBomber : S_EnemyReaper
 					rb.AddForce(Vector3.ProjectOnPlane(S_Car._instance.transform.position, Vector3.up) + chaseOffset - transform.position + 
 					Vector3.ProjectOnPlane(S_Car._instance.Speed, Vector3.up) + Vector3.up * S_Car._instance.Speed.y/2f);
 
-					if(bombTimer > 0f)
+					if(bombTimer >= 0f)
 					{
 						bombTimer -= Time.fixedDeltaTime;
 						// Each launch resets the timer, so rockets come every bombCooldown

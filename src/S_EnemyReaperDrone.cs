@@ -79,9 +79,8 @@ public class S_EnemyReaperDrone : S_EnemyReaper
 					rb.AddForce(Vector3.ProjectOnPlane(S_Car._instance.transform.position, Vector3.up) + chaseOffset - transform.position + 
 					Vector3.ProjectOnPlane(S_Car._instance.Speed, Vector3.up) + Vector3.up * S_Car._instance.Speed.y/2f);
 
-					// With bombDelay at 0 the timer never counts down, so the drone chases without
-					// firing or retreating.
-					if(bombTimer > 0f)
+					// A bombDelay of 0 drops the bomb on the first chasing step.
+					if(bombTimer >= 0f)
 					{
 						bombTimer -= Time.fixedDeltaTime;
 						if(bombTimer <= 0f)

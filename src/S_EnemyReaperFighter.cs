@@ -90,9 +90,9 @@ public class S_EnemyReaperFighter : S_EnemyReaper
 						SwitchState(EnemyState.Retreating);
 					}
 				}
-				// Once bombTimer reaches zero with no bombs left it stays there, so this branch
+				// Once bombTimer drops below zero with no bombs left it stays there, so this branch
 				// stops running until entering chasing resets it.
-				if (bombTimer > 0)
+				if (bombTimer >= 0)
 				{
 					bombTimer -= Time.fixedDeltaTime;
 					// The bomb that empties remainingBombs is fired here; the switch to retreating

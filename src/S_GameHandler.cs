@@ -651,7 +651,7 @@ public class S_GameHandler : MonoBehaviour {
         for (int i = 0; i < bonusesTimer.Length; i++) {
             if (bonusesTimer[i] > 0) {
                 currentlyRunningTimers = true;
-                bonusesTimer[i] -= Time.fixedDeltaTime;
+                bonusesTimer[i] -= Time.deltaTime;
                 
                 if (bonusesTimer[i] <= 0)  {
                     bonusesTimer[i] = 0;
@@ -706,7 +706,7 @@ public class S_GameHandler : MonoBehaviour {
             else {
                 // The display countdown only runs once no counter is animating, so a fresh bonus
                 // keeps the text up.
-                bonusDisplayTime -= Time.fixedDeltaTime;
+                bonusDisplayTime -= Time.deltaTime;
 
                 // The pending bonuses are added to the score once. Zeroing the targets stops them
                 // being added again on later frames. The last 0.5 s is a fade, so a 2 s display
@@ -1184,13 +1184,20 @@ public class S_GameHandler : MonoBehaviour {
 
         for (int i = 0; i < objectsInSphere.Length; i++) {
 
-            // Hits are sorted by the root's tag. An enemy collider must carry S_EnemyReaper
-            // itself, while a destructible's reaper is found among its parent's children.
+            // Hits are sorted by the root's tag. An enemy's reaper is looked up on the collider,
+            // then on the root, then among the collider parent's children, as for bullets; a
+            // destructible's reaper is found among its parent's children.
             if (objectsInSphere[i].transform.root.tag == "Player") {
                 S_Car._instance.Damage(amount);
             }
             else if (objectsInSphere[i].transform.root.tag == "Enemy" || objectsInSphere[i].gameObject.tag == "Enemy") {
-                objectsInSphere[i].GetComponent<S_EnemyReaper>().Damage(amount);
+                S_EnemyReaper reaper = objectsInSphere[i].GetComponent<S_EnemyReaper>();
+                if (reaper == null)
+                    reaper = objectsInSphere[i].transform.root.GetComponent<S_EnemyReaper>();
+                if (reaper == null)
+                    reaper = objectsInSphere[i].transform.parent.GetComponentInChildren<S_EnemyReaper>();
+                if (reaper != null)
+                    reaper.Damage(amount);
             }
             else if (objectsInSphere[i].transform.root.tag == "Destructible") {
                 objectsInSphere[i].transform.parent.GetComponentInChildren<S_EnemyReaper>().Damage(amount);
@@ -1241,6 +1248,8 @@ public class S_GameHandler : MonoBehaviour {
                 lastHitReaper = hit.collider.transform.root.GetComponent<S_EnemyReaper>();
                 if (lastHitReaper == null)
                     lastHitReaper = hit.collider.transform.parent.GetComponentInChildren<S_EnemyReaper>();
+                // The laser's cached reaper is now this collider's.
+                lastHitCollider = hit.collider;
                 if (lastHitReaper != null)
                     lastHitReaper.Damage(damage);
             }

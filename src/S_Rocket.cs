@@ -126,8 +126,8 @@ public class S_Rocket : MonoBehaviour
             //auto-disable after time limit is met
             if (timer >= lifeSpan)
             {
-                // At the end of its lifespan, active stays true, so the raycast below still runs
-                // this frame.
+                // At the end of its lifespan it explodes once; the raycast below is skipped.
+                active = false;
                 S_GameHandler.instance.Explosion(transform.position, transform.up, 1.05f, explosionType, friendly);
                 gameObject.SetActive(false);
             }
@@ -136,7 +136,7 @@ public class S_Rocket : MonoBehaviour
             RaycastHit hit;
             // Sweeps from the last position to the current one, so fast rockets cannot tunnel
             // through thin colliders.
-            if (Physics.Raycast(lastPos, (transform.position - lastPos).normalized, out hit, (transform.position - lastPos).magnitude, collideWithMask))
+            if (active && Physics.Raycast(lastPos, (transform.position - lastPos).normalized, out hit, (transform.position - lastPos).magnitude, collideWithMask))
             {
                 active = false;
                 S_GameHandler.instance.Explosion(transform.position, hit.normal, 1.05f, explosionType, friendly);

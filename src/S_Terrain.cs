@@ -132,7 +132,7 @@ public class S_Terrain : MonoBehaviour
             //Spawn the rest of the terrains
             for (int i = 0; i < 4; i++)
             {
-                if (i == 1 && bossPrefab != null) 
+                if (i == 1 && bossPrefab != null && spawnEnemies) 
                 {
                     if (spawnEnemies)
                     {

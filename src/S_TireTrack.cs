@@ -61,7 +61,7 @@ public class S_TireTrack : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        transform.position = referenceWheel.position + car.up * (-verticalOffset - 0.1f);
+        transform.position = referenceWheel.position + car.up * (-verticalOffset + 0.1f);
     }
 
     public void Detach()

@@ -200,6 +200,7 @@ public class LevelTests
             Assert.False(turret.activeSelf, Example.Car.Weapons[w]);
             Assert.Equal(100, Score);
             Assert.StartsWith(meters[w], Text("Primary"));
+            if (w == 1) Assert.False(S_AudioManager.instance.laserLoop.isPlaying);
         }
     }
 
@@ -258,8 +259,18 @@ public class LevelTests
         World.Run("wait 2.5");
         Assert.Equal(500, Score);
 
-        // A bomber retreats for the whole of retreatingDuration after each bombing run.
+        // A drone with no bomb delay drops its bomb at once, retreats and leaves.
         Level();
+        S_Terrain.instance.enemies[0].GetComponent<S_EnemyReaperDrone>().bombDelay = 0f;
+        drone = Place(t => t.enemies[0], 14f, 7f);
+        World.Run("wait 7");
+        Assert.False(drone.activeSelf);
+        Assert.Equal(0, Score);
+
+        // A bomber retreats for the whole of retreatingDuration after each bombing run, also
+        // with no bomb delay.
+        Level();
+        S_Terrain.instance.enemies[1].GetComponent<S_EnemyReaperBomber>().bombDelay = 0f;
         S_EnemyReaper bomber = Place(t => t.enemies[1], 15f, 8f).GetComponent<S_EnemyReaper>();
         string states = "";
         for (int i = 0; i < 170; i++)
@@ -426,6 +437,8 @@ public class LevelTests
         World.Run("wait 3");
         Assert.True(Car.GetDead());
         Assert.True(Up("DeathMenu"));
+        // The count ended within its start clip, so no count loop was left playing.
+        Assert.False(S_AudioManager.instance.countPointsLevelLoop.isPlaying);
         int metres = P.Distances[0];
         Assert.InRange(metres, 10, 40);
         Assert.Equal("500", Text("DeathScore"));
@@ -450,6 +463,15 @@ public class LevelTests
         Assert.Equal(500, P.Scores[0]);
         Assert.Equal(metres, P.Distances[0]);
         Assert.Equal(metres, P.TotalDistanceTraveled);
+
+        // A longer count loops its sound after the start clip, then plays the end.
+        Level(0, p => p.BonusXp = 3000);
+        EndRun();
+        World.Run("wait 3.5");
+        Assert.True(S_AudioManager.instance.countPointsLevelLoop.isPlaying);
+        World.Run("wait 1.7");
+        Assert.False(S_AudioManager.instance.countPointsLevelLoop.isPlaying);
+        Assert.True(S_AudioManager.instance.countPointsLevelEnd.isPlaying);
     }
 
     [Fact]
@@ -491,6 +513,14 @@ public class LevelTests
         World.Run("press GotIt", "wait 1");
         Assert.True(P.Tutorials[2]);
         Assert.Equal(1f, Time.timeScale);
+
+        // Each tip is asked for once by each of the car's colliders. Driving on in slow motion
+        // into the next tip's trigger, that tip follows the open one.
+        Level(0, null, true);
+        World.Run("press Accelerate", "wait 45");
+        Assert.NotNull(World.Find<Text>("Tutorial2"));
+        World.Run("press GotIt", "wait 1.2");
+        Assert.NotNull(World.Find<Text>("Tutorial3"));
 
         // Set down 60 m before the end ramp: driving on, the ramp's brake holds the car.
         Level();
