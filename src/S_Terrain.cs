@@ -134,17 +134,14 @@ public class S_Terrain : MonoBehaviour
             {
                 if (i == 1 && bossPrefab != null && spawnEnemies) 
                 {
-                    if (spawnEnemies)
-                    {
-                        // The second segment, at x = 0, carries the boss at its first enemy spawn
-                        // point instead of normal enemies. Random.Range(1, Length) never picks
-                        // type 0.
-                        S_TerrainSegment terrain = SetupTerrain(Vector3.right * 100 * (i - 1), 
-                                                                Random.Range(1, segments.Length),
-                                                                false);
+                    // The second segment, at x = 0, carries the boss at its first enemy spawn
+                    // point instead of normal enemies. Random.Range(1, Length) never picks
+                    // type 0.
+                    S_TerrainSegment terrain = SetupTerrain(Vector3.right * 100 * (i - 1), 
+                                                            Random.Range(1, segments.Length),
+                                                            false);
 
-                        SetupBoss(terrain, spawnedBoss, 0);
-                    }
+                    SetupBoss(terrain, spawnedBoss, 0);
                 }
                 else
                 {

@@ -8,11 +8,6 @@ public class S_Timekeeper : MonoBehaviour
     //Singleton Instance
     public static S_Timekeeper instance;
 
-    // the real time of the previous frame
-    private float prevRealTime;
-    // the real time of the current frame
-    private float thisRealTime;
-
     void Awake()
     {
         if (!instance)
@@ -23,12 +18,6 @@ public class S_Timekeeper : MonoBehaviour
         {
             Destroy(gameObject);
         }
-    }
-
-    void Update()
-    {
-        prevRealTime = thisRealTime;
-        thisRealTime = Time.realtimeSinceStartup;
     }
 
     public float deltaTime
