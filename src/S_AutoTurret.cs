@@ -110,7 +110,7 @@ public class S_AutoTurret : S_Weapon
     /// </summary>
     public override float GetCurrentRatio()
     {
-        return 1 - ((float)currentAmmo / (float)ammoCapacity);
+        return 1 - ((float)currentAmmo / ammoCapacity);
     }
 
     public override int GetMaxAmmo()

@@ -618,7 +618,7 @@ public class S_GUIManager : MonoBehaviour
                 int current = DataManager.player.Quests[location.index][i].currentValue;
                 int target = DataManager.player.Quests[location.index][i].targetValue;
                 // Progress is capped at the target: 7 of 5 shows a full bar and "5 / 5".
-                quest.GetChild(1).GetChild(0).GetComponent<Image>().fillAmount = (float)Mathf.Min(current, target) / (float)target;
+                quest.GetChild(1).GetChild(0).GetComponent<Image>().fillAmount = (float)Mathf.Min(current, target) / target;
                 // missionSprites must follow the QuestType order.
                 quest.GetChild(1).GetChild(1).GetComponent<Image>().sprite = missionSprites[(int)DataManager.player.Quests[location.index][i].type];
                 quest.GetChild(2).GetComponent<Text>().text = Mathf.Min(current, target) + " / " + target;

@@ -206,7 +206,7 @@ public class S_GameHandler : MonoBehaviour {
 
         for (int j = 0; j < explosionPrefabs.Length; j++) {
             for (int i = 0; i < 10; i++) {
-                explosions[j * 10 + i] = (GameObject) Instantiate(explosionPrefabs[j], Vector3.zero, Quaternion.identity);
+                explosions[j * 10 + i] = Instantiate(explosionPrefabs[j], Vector3.zero, Quaternion.identity);
                 explosions[j * 10 + i].SetActive(false);
             }
         }
@@ -215,7 +215,7 @@ public class S_GameHandler : MonoBehaviour {
         rockets = new GameObject[25];
 
         for (int i = 0; i < 25; i++) {
-            rockets[i] = (GameObject)Instantiate(rocketPrefab, Vector3.zero, Quaternion.identity);
+            rockets[i] = Instantiate(rocketPrefab, Vector3.zero, Quaternion.identity);
             rockets[i].SetActive(false);
         }
 
@@ -223,7 +223,7 @@ public class S_GameHandler : MonoBehaviour {
         hpBars = new GameObject[20];
 
         for (int i = 0; i < hpBars.Length; i++) {
-            hpBars[i] = (GameObject) Instantiate(HPBarPrefab, hpCanvas.transform.position, hpCanvas.transform.rotation);
+            hpBars[i] = Instantiate(HPBarPrefab, hpCanvas.transform.position, hpCanvas.transform.rotation);
             hpBars[i].transform.SetParent(hpCanvas.transform);
             hpBars[i].transform.localScale = Vector3.one;
             hpBars[i].SetActive(false);
@@ -231,7 +231,7 @@ public class S_GameHandler : MonoBehaviour {
 
         // A single pickup effect is reused for every pickup, so an emit moves it to the newest
         // location.
-        pickupParticleSystem = (GameObject)Instantiate(pickupParticle, transform.position, Quaternion.Euler(-90, 0, 0));
+        pickupParticleSystem = Instantiate(pickupParticle, transform.position, Quaternion.Euler(-90, 0, 0));
 
         int l = DataManager.player.LevelIndex;
 
@@ -878,7 +878,7 @@ public class S_GameHandler : MonoBehaviour {
     public void Resurrect() {
         Vector3 pos = S_Car._instance.transform.position + Vector3.up;
         Destroy(S_Car._instance.gameObject);
-        GameObject car = (GameObject)Instantiate(S_PrefabManager.instance.carPrefab, pos, Quaternion.Euler(0, 90, 0));
+        GameObject car = Instantiate(S_PrefabManager.instance.carPrefab, pos, Quaternion.Euler(0, 90, 0));
         deathMenu.gameObject.SetActive(false);
         bars.FadeIn();
         overlay.FadeOut();
@@ -1020,7 +1020,7 @@ public class S_GameHandler : MonoBehaviour {
         }
 
         deathMenuScore.text = (scoreFromEnemies + scoreFromBonus).ToString();
-        deathMenuDistance.text = Mathf.FloorToInt((float)distanceTraveledCeiled).ToString() + "m";
+        deathMenuDistance.text = Mathf.FloorToInt(distanceTraveledCeiled).ToString() + "m";
         deathMenuEnemies.text = enemiesKilled.ToString();
 
         deathBestDistance.text = DataManager.player.Distances[DataManager.player.LevelIndex].ToString() + "m";

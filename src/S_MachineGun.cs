@@ -90,7 +90,7 @@ public class S_MachineGun : S_Weapon
     public override float GetCurrentRatio()
     {
         // For example, 12 of 30 rounds gives 0.6; the value rises as ammo drains.
-        return 1 - ((float)currentAmmo / (float)ammoCapacity);
+        return 1 - ((float)currentAmmo / ammoCapacity);
     }
 
     public override int GetMaxAmmo()

@@ -82,7 +82,7 @@ public class S_RocketLauncher1 : S_Weapon
     {
         // For example, with capacity 2, one missile and half the cooldown gone, this gives 1 −
         // (0.5 + 0.25) = 0.25.
-        return 1 - (((float) currentMissiles / (float) missilesCapacity) + ((currentMissiles == missilesCapacity) ? 0 : ((( 1 - (cooldownTimer / Cooldown)) / (float) missilesCapacity))));
+        return 1 - (((float) currentMissiles / missilesCapacity) + ((currentMissiles == missilesCapacity) ? 0 : ((( 1 - (cooldownTimer / Cooldown)) / missilesCapacity))));
     }
 
     public override int GetMaxAmmo()

@@ -104,7 +104,7 @@ public class S_RocketLauncherHoming : S_Weapon
     {
         // Assumes the refill interval is Cooldown, but later slots use RateOfFire, so the partial
         // part is approximate.
-        return 1 - (((float)currentMissiles / (float) bombsCapacity) + ((currentMissiles == bombsCapacity) ? 0 : (((1 - (cooldownTimer / Cooldown)) / (float)bombsCapacity))));
+        return 1 - (((float)currentMissiles / bombsCapacity) + ((currentMissiles == bombsCapacity) ? 0 : (((1 - (cooldownTimer / Cooldown)) / bombsCapacity))));
     }
 
     public override int GetMaxAmmo()

@@ -102,7 +102,7 @@ public class S_RollingBomb : S_Weapon
     {
         // Fill ratio counts whole rounds plus the progress of the round being recharged. Example:
         // capacity 3, 1 round, half the cooldown left gives 1 - (1/3 + 0.5/3) = 0.5.
-        return 1-((float)currentMissiles / (float)bombsCapacity + (currentMissiles == bombsCapacity ? 0 : (1 - (cooldownTimer / Cooldown)) / bombsCapacity));
+        return 1-((float)currentMissiles / bombsCapacity + (currentMissiles == bombsCapacity ? 0 : (1 - (cooldownTimer / Cooldown)) / bombsCapacity));
     }
 
     public override int GetMaxAmmo()

@@ -99,7 +99,7 @@ public class S_Terrain : MonoBehaviour
         //Spawn Start Ramp
         if (startingSegment != null)
         {
-            GameObject ss = Instantiate(startingSegment, transform.position, Quaternion.identity) as GameObject;
+            GameObject ss = Instantiate(startingSegment, transform.position, Quaternion.identity);
             ss.SetActive(false);
             // The first child of the terrain container is the start segment, followed by 5 pooled
             // copies per segment type. SetupTerrain indexes children as type * 5 + i + 1, which
@@ -113,7 +113,7 @@ public class S_Terrain : MonoBehaviour
         {
             for(int i = 0; i < 5; i++)
             {
-                GameObject segment = Instantiate(segments[j], transform.position, Quaternion.identity) as GameObject;
+                GameObject segment = Instantiate(segments[j], transform.position, Quaternion.identity);
                 segment.SetActive(false);
                 segment.transform.SetParent(transform.GetChild(0));
                 segment.GetComponent<S_TerrainSegment>().Type = j;
@@ -172,7 +172,7 @@ public class S_Terrain : MonoBehaviour
             {
                 for (int i = 0; i < 25; i++)
                 {
-                    GameObject enemy = Instantiate(enemies[j], transform.position, Quaternion.identity) as GameObject;
+                    GameObject enemy = Instantiate(enemies[j], transform.position, Quaternion.identity);
                     enemy.SetActive(false);
                     spawnedEnemies[j * 25 + i] = enemy;
                     enemy.name += ("" + (j + 1));
@@ -181,7 +181,7 @@ public class S_Terrain : MonoBehaviour
 
             if (bossPrefab != null)
             {
-                spawnedBoss = Instantiate(bossPrefab, transform.position, Quaternion.identity) as GameObject;
+                spawnedBoss = Instantiate(bossPrefab, transform.position, Quaternion.identity);
                 spawnedBoss.SetActive(false);
             }
         }
@@ -194,7 +194,7 @@ public class S_Terrain : MonoBehaviour
             {
                 for (int i = 0; i < 25; i++)
                 {
-                    GameObject enemy = Instantiate(groundEnemies[j], transform.position, Quaternion.identity) as GameObject;
+                    GameObject enemy = Instantiate(groundEnemies[j], transform.position, Quaternion.identity);
                     enemy.SetActive(false);
                     spawnedGroundEnemies[j * 25 + i] = enemy;
                     enemy.name += ("" + (j + 1));
@@ -209,7 +209,7 @@ public class S_Terrain : MonoBehaviour
             {
                 for (int i = 0; i < 25; i++)
                 {
-                    GameObject barrier = Instantiate(barriers[j], transform.position, Quaternion.identity) as GameObject;
+                    GameObject barrier = Instantiate(barriers[j], transform.position, Quaternion.identity);
                     barrier.SetActive(false);
                     spawnedBarriers[j * 25 + i] = barrier;
                     barrier.name += ("" + (j + 1));
@@ -225,7 +225,7 @@ public class S_Terrain : MonoBehaviour
             //Generate Collectibles
             for (int i = 0; i < 15; i++)
             {
-                GameObject collectible = Instantiate(collectiblePrefab, transform.position, Quaternion.identity) as GameObject;
+                GameObject collectible = Instantiate(collectiblePrefab, transform.position, Quaternion.identity);
                 collectible.SetActive(false);
                 spawnedCollectibles[i] = collectible;
             }
@@ -300,7 +300,7 @@ public class S_Terrain : MonoBehaviour
                             totalEnemiesSpawned++;
                             SetupEnemy(terrainScript, Random.Range(0, enemies.Length), j);
                         }
-                        enemyDensity = (float)totalEnemiesSpawned/ (float)totalEnemySlotsConsidered;
+                        enemyDensity = (float)totalEnemiesSpawned/ totalEnemySlotsConsidered;
                     }
                 }
 
@@ -314,7 +314,7 @@ public class S_Terrain : MonoBehaviour
                             totalGroundEnemiesSpawned++;
                             SetupGroundEnemy(terrainScript, Random.Range(0, groundEnemies.Length), j);
                         }
-                        groundEnemyDensity = (float)totalGroundEnemiesSpawned / (float)totalGroundSlotsConsidered;
+                        groundEnemyDensity = (float)totalGroundEnemiesSpawned / totalGroundSlotsConsidered;
                     }
                 }
 
@@ -330,7 +330,7 @@ public class S_Terrain : MonoBehaviour
                                 totalBarriersSpawned++;
                                 SetupBarrier(terrainScript, Random.Range(0, barriers.Length), j);
                             }
-                            barriersDensity = (float)totalBarriersSpawned / (float)totalBarrierSlotsConsidered;
+                            barriersDensity = (float)totalBarriersSpawned / totalBarrierSlotsConsidered;
                         }
                     }
                 }
