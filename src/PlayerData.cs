@@ -74,12 +74,12 @@ public class PlayerData {
         showRateTries = 100;
         rated = false;
 
-        // Twelve upgrade slots: slot 10 holds 200 entries, every other slot 20, and entry 0 of
-        // each is always owned.
+        // Twelve upgrade slots: the flags slot holds 200 entries, every other slot 20, and entry 0
+        // of each is always owned.
         upgrades = new bool[12][];
 		for (int i = 0; i < upgrades.Length; i++)
 		{
-			if(i == 10)
+			if(i == (int)PartType.Flags)
 			{
 				upgrades[i] = new bool[200];
 			}

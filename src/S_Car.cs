@@ -142,25 +142,24 @@ public class S_Car : MonoBehaviour
 
     public void RefreshEquippedItems()
     {
-        // Each slot of equippedItems selects which child to show by index. Slots: 0 tires, 1
-        // suspension, 2 chassis, 3 cockpit, 4 engine, 5 primary, 7 secondary, 6 jetpack, 8 props,
-        // 9 fumes colour, 10 flag.
-        for (int i = 0; i < wheels.Length; i++) { for (int j = 0; j < wheels[i].childCount; j++) { if (DataManager.player.equippedItems[0] == j) { wheels[i].GetChild(j).gameObject.SetActive(true); } else { wheels[i].GetChild(j).gameObject.SetActive(false); } } }
-        for (int i = 0; i < suspensions.Length; i++) { for (int j = 0; j < suspensions[i].childCount; j++) { if (DataManager.player.equippedItems[1] == j) { suspensions[i].GetChild(j).gameObject.SetActive(true); } else { suspensions[i].GetChild(j).gameObject.SetActive(false); } } }
-        for (int i = 0; i < chasisRoot.childCount; i++) { if (DataManager.player.equippedItems[2] == i) { chasisRoot.GetChild(i).gameObject.SetActive(true); } else { chasisRoot.GetChild(i).gameObject.SetActive(false); } }
-        for (int i = 0; i < cockpitRoot.childCount; i++) { if (DataManager.player.equippedItems[3] == i) { cockpitRoot.GetChild(i).gameObject.SetActive(true); } else { cockpitRoot.GetChild(i).gameObject.SetActive(false); } }
-        for (int i = 0; i < engineRoot.childCount; i++) { if (DataManager.player.equippedItems[4] == i) { engineRoot.GetChild(i).gameObject.SetActive(true); } else { engineRoot.GetChild(i).gameObject.SetActive(false); } }
+        // Each slot of equippedItems selects which child to show by index; the combustion slot
+        // selects the fumes colour and the flags slot the flag.
+        for (int i = 0; i < wheels.Length; i++) { for (int j = 0; j < wheels[i].childCount; j++) { if (DataManager.player.equippedItems[(int)PartType.Tires] == j) { wheels[i].GetChild(j).gameObject.SetActive(true); } else { wheels[i].GetChild(j).gameObject.SetActive(false); } } }
+        for (int i = 0; i < suspensions.Length; i++) { for (int j = 0; j < suspensions[i].childCount; j++) { if (DataManager.player.equippedItems[(int)PartType.Suspension] == j) { suspensions[i].GetChild(j).gameObject.SetActive(true); } else { suspensions[i].GetChild(j).gameObject.SetActive(false); } } }
+        for (int i = 0; i < chasisRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.Chasis] == i) { chasisRoot.GetChild(i).gameObject.SetActive(true); } else { chasisRoot.GetChild(i).gameObject.SetActive(false); } }
+        for (int i = 0; i < cockpitRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.Cockpit] == i) { cockpitRoot.GetChild(i).gameObject.SetActive(true); } else { cockpitRoot.GetChild(i).gameObject.SetActive(false); } }
+        for (int i = 0; i < engineRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.Engine] == i) { engineRoot.GetChild(i).gameObject.SetActive(true); } else { engineRoot.GetChild(i).gameObject.SetActive(false); } }
 
 
 
-        for (int i = 0; i < primaryWeaponsRoot.childCount; i++) { if (DataManager.player.equippedItems[5] == i) { primaryWeaponsRoot.GetChild(i).gameObject.SetActive(true); } else { primaryWeaponsRoot.GetChild(i).gameObject.SetActive(false); } }
-        for (int i = 0; i < secondaryWeaponsRoot.childCount; i++) { if (DataManager.player.equippedItems[7] == i) { secondaryWeaponsRoot.GetChild(i).gameObject.SetActive(true); } else { secondaryWeaponsRoot.GetChild(i).gameObject.SetActive(false); } }
-        for (int i = 0; i < jetpackRoot.childCount; i++) { if (DataManager.player.equippedItems[6] == i) { jetpackRoot.GetChild(i).gameObject.SetActive(true); } else { jetpackRoot.GetChild(i).gameObject.SetActive(false); } }
-        for (int i = 0; i < propsRoot.childCount; i++) { if (DataManager.player.equippedItems[8] == i) { propsRoot.GetChild(i).gameObject.SetActive(true); } else { propsRoot.GetChild(i).gameObject.SetActive(false); } }
+        for (int i = 0; i < primaryWeaponsRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.PrimaryWeapons] == i) { primaryWeaponsRoot.GetChild(i).gameObject.SetActive(true); } else { primaryWeaponsRoot.GetChild(i).gameObject.SetActive(false); } }
+        for (int i = 0; i < secondaryWeaponsRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.SecondaryWeapons] == i) { secondaryWeaponsRoot.GetChild(i).gameObject.SetActive(true); } else { secondaryWeaponsRoot.GetChild(i).gameObject.SetActive(false); } }
+        for (int i = 0; i < jetpackRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.Jetpack] == i) { jetpackRoot.GetChild(i).gameObject.SetActive(true); } else { jetpackRoot.GetChild(i).gameObject.SetActive(false); } }
+        for (int i = 0; i < propsRoot.childCount; i++) { if (DataManager.player.equippedItems[(int)PartType.Props] == i) { propsRoot.GetChild(i).gameObject.SetActive(true); } else { propsRoot.GetChild(i).gameObject.SetActive(false); } }
 
         for (int i = 0; i < S_PrefabManager.instance.fumesColors.Length; i++)
         {
-            if (DataManager.player.equippedItems[9] == i)
+            if (DataManager.player.equippedItems[(int)PartType.Combustion] == i)
             {
                 var col1 = thrusters[0].colorOverLifetime;
                 // Only the first two thrusters are recoloured. An index with no matching colour
@@ -175,14 +174,14 @@ public class S_Car : MonoBehaviour
 
         // Prop 0 adds its bonus directly onto the summed part stats before they are converted
         // below. Prop 1 gives radar and prop 2 gives the shield.
-        if (DataManager.player.equippedItems[8] == 0)
+        if (DataManager.player.equippedItems[(int)PartType.Props] == 0)
         {
             stats.jetpackCharge += 0.1f;
             stats.topSpeed *= 1.15f;
             stats.torque *= 1.15f;
         }
 
-        if(DataManager.player.equippedItems[8] == 1)
+        if(DataManager.player.equippedItems[(int)PartType.Props] == 1)
         {
             hasRadar = true;
         }
@@ -191,7 +190,7 @@ public class S_Car : MonoBehaviour
             hasRadar = false;
         }
 
-        if(DataManager.player.equippedItems[8] == 2)
+        if(DataManager.player.equippedItems[(int)PartType.Props] == 2)
         {
             hasShield = true;
             shieldSystem.Play();
@@ -218,78 +217,78 @@ public class S_Car : MonoBehaviour
 
     public void RefreshEquippedFlag()
     {
-        // Slot 10 indexes the flag texture list directly.
-        Texture flag = S_PrefabManager.instance.flags[DataManager.player.equippedItems[10]];
+        // The flags slot indexes the flag texture list directly.
+        Texture flag = S_PrefabManager.instance.flags[DataManager.player.equippedItems[(int)PartType.Flags]];
         flagMaterial.SetTexture("_MainTex", flag);
     }
 
     public void EquipAll()
     {
         // TIRES
-        S_ItemStats itemStats = S_PrefabManager.instance.GetPart(PartType.Tires, DataManager.player.equippedItems[0]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.Tires, DataManager.player.equippedItems[0]);
+        S_ItemStats itemStats = S_PrefabManager.instance.GetPart(PartType.Tires, DataManager.player.equippedItems[(int)PartType.Tires]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.Tires, DataManager.player.equippedItems[(int)PartType.Tires]);
 
         // SUSPENSIONS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Suspension, DataManager.player.equippedItems[1]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.Suspension, DataManager.player.equippedItems[1]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Suspension, DataManager.player.equippedItems[(int)PartType.Suspension]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.Suspension, DataManager.player.equippedItems[(int)PartType.Suspension]);
 
         // CHASIS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Chasis, DataManager.player.equippedItems[2]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.Chasis, DataManager.player.equippedItems[2]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Chasis, DataManager.player.equippedItems[(int)PartType.Chasis]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.Chasis, DataManager.player.equippedItems[(int)PartType.Chasis]);
 
         // COCKPIT
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Cockpit, DataManager.player.equippedItems[3]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.Cockpit, DataManager.player.equippedItems[3]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Cockpit, DataManager.player.equippedItems[(int)PartType.Cockpit]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.Cockpit, DataManager.player.equippedItems[(int)PartType.Cockpit]);
 
         // ENGINE
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Engine, DataManager.player.equippedItems[4]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.Engine, DataManager.player.equippedItems[4]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Engine, DataManager.player.equippedItems[(int)PartType.Engine]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.Engine, DataManager.player.equippedItems[(int)PartType.Engine]);
 
         // PRIMARY WEAPONS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.PrimaryWeapons, DataManager.player.equippedItems[5]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.PrimaryWeapons, DataManager.player.equippedItems[5]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.PrimaryWeapons, DataManager.player.equippedItems[(int)PartType.PrimaryWeapons]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.PrimaryWeapons, DataManager.player.equippedItems[(int)PartType.PrimaryWeapons]);
 
         // SECONDARY WEAPONS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.SecondaryWeapons, DataManager.player.equippedItems[7]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.SecondaryWeapons, DataManager.player.equippedItems[7]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.SecondaryWeapons, DataManager.player.equippedItems[(int)PartType.SecondaryWeapons]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.SecondaryWeapons, DataManager.player.equippedItems[(int)PartType.SecondaryWeapons]);
 
         // JETPACK
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Jetpack, DataManager.player.equippedItems[6]).GetComponent<S_ItemStats>();
-        EquipItem(itemStats, PartType.Jetpack, DataManager.player.equippedItems[6]);
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Jetpack, DataManager.player.equippedItems[(int)PartType.Jetpack]).GetComponent<S_ItemStats>();
+        EquipItem(itemStats, PartType.Jetpack, DataManager.player.equippedItems[(int)PartType.Jetpack]);
     }
 
     public void UnequipAll()
     {
         // TIRES
-        S_ItemStats itemStats = S_PrefabManager.instance.GetPart(PartType.Tires, DataManager.player.equippedItems[0]).GetComponent<S_ItemStats>();
+        S_ItemStats itemStats = S_PrefabManager.instance.GetPart(PartType.Tires, DataManager.player.equippedItems[(int)PartType.Tires]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.Tires);
 
         // SUSPENSIONS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Suspension, DataManager.player.equippedItems[1]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Suspension, DataManager.player.equippedItems[(int)PartType.Suspension]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.Suspension);
 
         // CHASIS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Chasis, DataManager.player.equippedItems[2]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Chasis, DataManager.player.equippedItems[(int)PartType.Chasis]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.Chasis);
 
         // COCKPIT
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Cockpit, DataManager.player.equippedItems[3]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Cockpit, DataManager.player.equippedItems[(int)PartType.Cockpit]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.Cockpit);
 
         // ENGINE
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Engine, DataManager.player.equippedItems[4]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Engine, DataManager.player.equippedItems[(int)PartType.Engine]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.Engine);
 
         // PRIMARY WEAPONS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.PrimaryWeapons, DataManager.player.equippedItems[5]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.PrimaryWeapons, DataManager.player.equippedItems[(int)PartType.PrimaryWeapons]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.PrimaryWeapons);
 
         // SECONDARY WEAPONS
-        itemStats = S_PrefabManager.instance.GetPart(PartType.SecondaryWeapons, DataManager.player.equippedItems[7]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.SecondaryWeapons, DataManager.player.equippedItems[(int)PartType.SecondaryWeapons]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.SecondaryWeapons);
 
         // JETPACK
-        itemStats = S_PrefabManager.instance.GetPart(PartType.Jetpack, DataManager.player.equippedItems[6]).GetComponent<S_ItemStats>();
+        itemStats = S_PrefabManager.instance.GetPart(PartType.Jetpack, DataManager.player.equippedItems[(int)PartType.Jetpack]).GetComponent<S_ItemStats>();
         UnequipItem(itemStats, PartType.Jetpack);
 
         // Stats end at zero whatever was subtracted. Call this before changing equippedItems,

@@ -859,9 +859,9 @@ public class S_GUIManager : MonoBehaviour
             int type = i;
             // Button 7 checks the unlocks of type 5, matching the list ShowGarageSubmenu shows for
             // it.
-            if (type == 7)
+            if (type == (int)PartType.SecondaryWeapons)
             {
-                type = 5;
+                type = (int)PartType.PrimaryWeapons;
             }
             // Starts at 1, so a group is enabled only when the player owns some part besides index
             // 0.
@@ -921,7 +921,7 @@ public class S_GUIManager : MonoBehaviour
 
     public void ShowGarageSubmenu(int index)
     {
-        if (index == 8)
+        if (index == (int)PartType.Props)
         {
             garageSpecial.SetActive(true);
         }
@@ -977,11 +977,11 @@ public class S_GUIManager : MonoBehaviour
                     break;
             }
             // Group 7 lists the parts owned under type 5. The equipped slot stays index 7.
-            if (index == 7)
+            if (index == (int)PartType.SecondaryWeapons)
             {
-                type = 5;
+                type = (int)PartType.PrimaryWeapons;
             }
-            if (index == 9)
+            if (index == (int)PartType.Combustion)
             {
                 // Button list - combustion
                 garageSubCanvasFumesList.gameObject.SetActive(true);
@@ -1021,7 +1021,7 @@ public class S_GUIManager : MonoBehaviour
                 contentSizeFitter.sizeDelta = newSize;
 
             }
-            else if (index == 10)
+            else if (index == (int)PartType.Flags)
             {
                 // Button List - flags
                 garageSubCanvasFlagList.gameObject.SetActive(true);
@@ -1130,7 +1130,7 @@ public class S_GUIManager : MonoBehaviour
         garagedCar.RefreshEquippedItems();
         // Group 9 uses the fumes list. Every other group here uses the normal list. Flags go
         // through EquipGarageFlag instead.
-        if (itemGroupSelected == 9)
+        if (itemGroupSelected == (int)PartType.Combustion)
         {
             Transform listTransform = garageSubCanvasFumesList.GetChild(0).GetChild(0);
             for (int i = 0; i < listTransform.childCount; i++)
@@ -1227,10 +1227,10 @@ public class S_GUIManager : MonoBehaviour
         garageBars[4].SetValue(garagedCar.GetStats().torque * 10f, 1f - garagedCar.GetStats().torque / maxStats.torque);
         garageBars[5].SetValue(garagedCar.GetStats().handling, 1f - garagedCar.GetStats().handling / maxStats.handling);
 
-        garageSpecialText.text = S_PrefabManager.instance.propsPrefabs[DataManager.player.equippedItems[8]].GetComponent<S_ItemStats>().longDescription;
+        garageSpecialText.text = S_PrefabManager.instance.propsPrefabs[DataManager.player.equippedItems[(int)PartType.Props]].GetComponent<S_ItemStats>().longDescription;
 
         ParticleSystem.ColorOverLifetimeModule colorModule = garageCombustionShowcase.colorOverLifetime;
-        colorModule.color = S_PrefabManager.instance.fumesColors[DataManager.player.equippedItems[9]];
+        colorModule.color = S_PrefabManager.instance.fumesColors[DataManager.player.equippedItems[(int)PartType.Combustion]];
     }
 
     public void ShowLootboxMenu()

@@ -367,10 +367,10 @@ public class S_GameHandler : MonoBehaviour {
 
     public void StartGame() {
         state = GameFlow.InGame;
-        // Slots 5 and 7 of equippedItems choose the primary and secondary weapon icons. Their
+        // The primary and secondary weapon slots of equippedItems choose the weapon icons. Their
         // values index weaponImages.
-        primaryImage.sprite = weaponImages[DataManager.player.equippedItems[5]];
-        secondaryImage.sprite = weaponImages[DataManager.player.equippedItems[7]];
+        primaryImage.sprite = weaponImages[DataManager.player.equippedItems[(int)PartType.PrimaryWeapons]];
+        secondaryImage.sprite = weaponImages[DataManager.player.equippedItems[(int)PartType.SecondaryWeapons]];
     }
 
     public void Die() {
