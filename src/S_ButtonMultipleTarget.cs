@@ -10,37 +10,37 @@ public class S_ButtonMultipleTarget : Button
 
     protected override void DoStateTransition(SelectionState state, bool instant)
     {
-        Color b;
-        Sprite s;
-        string t;
+        Color tintColor;
+        Sprite transitionSprite;
+        string triggerName;
         switch (state)
         {
             case SelectionState.Normal:
-                b = this.colors.normalColor;
+                tintColor = this.colors.normalColor;
                 // Normal state sets no sprite; sprite and trigger are chosen but only the colour
                 // is used.
-                s = null;
-                t = this.animationTriggers.normalTrigger;
+                transitionSprite = null;
+                triggerName = this.animationTriggers.normalTrigger;
                 break;
             case SelectionState.Highlighted:
-                b = this.colors.highlightedColor;
-                s = this.spriteState.highlightedSprite;
-                t = this.animationTriggers.highlightedTrigger;
+                tintColor = this.colors.highlightedColor;
+                transitionSprite = this.spriteState.highlightedSprite;
+                triggerName = this.animationTriggers.highlightedTrigger;
                 break;
             case SelectionState.Pressed:
-                b = this.colors.pressedColor;
-                s = this.spriteState.pressedSprite;
-                t = this.animationTriggers.pressedTrigger;
+                tintColor = this.colors.pressedColor;
+                transitionSprite = this.spriteState.pressedSprite;
+                triggerName = this.animationTriggers.pressedTrigger;
                 break;
             case SelectionState.Disabled:
-                b = this.colors.disabledColor;
-                s = this.spriteState.disabledSprite;
-                t = this.animationTriggers.disabledTrigger;
+                tintColor = this.colors.disabledColor;
+                transitionSprite = this.spriteState.disabledSprite;
+                triggerName = this.animationTriggers.disabledTrigger;
                 break;
             default:
-                b = Color.black;
-                s = null;
-                t = string.Empty;
+                tintColor = Color.black;
+                transitionSprite = null;
+                triggerName = string.Empty;
                 break;
         }
 
@@ -51,7 +51,7 @@ public class S_ButtonMultipleTarget : Button
             switch (this.transition)
             {
                 case Transition.ColorTint:
-                    StartColorTween2(b * base.colors.colorMultiplier, instant);
+                    StartColorTween2(tintColor * base.colors.colorMultiplier, instant);
                     break;
             }
         }
@@ -73,9 +73,5 @@ public class S_ButtonMultipleTarget : Button
                 targetGraphics[i].CrossFadeColor(targetColor, instant ? 0f : this.colors.fadeDuration, true, true);
             }
         }
-    }
-
-    public S_ButtonMultipleTarget()
-    {
     }
 }

@@ -488,7 +488,7 @@ public class S_Car : MonoBehaviour
         {
             // Handle Vehicle
             bool isOnGround = false;
-            bool isInAir = false;
+            bool rearWheelOnGround = false;
             bool hasJumped = false;
             bool hasStomped = false;
             for (int i = wheelColliders.Length - 1; i >= 0; i--)
@@ -498,11 +498,11 @@ public class S_Car : MonoBehaviour
                 {
                     ShowTrail(wheelColliders[i], wheels[i]);
                     isOnGround = true;
-                    // isInAir is set only when a wheel at index 2 or above has a ground hit. It
-                    // gates the dust below, so the collider order matters.
+                    // rearWheelOnGround is set only when a wheel at index 2 or above has a ground
+                    // hit. It gates the dust below, so the collider order matters.
                     if (i >= 2)
                     {
-                        isInAir = true;
+                        rearWheelOnGround = true;
                     }
                 }
                 else
@@ -525,7 +525,7 @@ public class S_Car : MonoBehaviour
                 previouslyOnGround = true;
                 // Dust and tire sound play only while driving forward under 75% of maxSpeed, with
                 // a rear-index wheel touching.
-                ToggleDust(isInAir && wheelColliders[0].motorTorque > 0 && HorizontalSpeed < maxSpeed * 0.75f && HorizontalSpeed > 0);
+                ToggleDust(rearWheelOnGround && wheelColliders[0].motorTorque > 0 && HorizontalSpeed < maxSpeed * 0.75f && HorizontalSpeed > 0);
                 TouchDown();
             }
             else
@@ -689,32 +689,32 @@ public class S_Car : MonoBehaviour
     private void TouchDown()
     {
         airTime = 0.0f;
-        int flipCount = 0;
+        int backFlipCount = 0;
         // Each full turn beyond half a turn counts once. -700 degrees gives two back flips (-700 →
         // -340 → 20) and a bonus of 2 * 200 = 400. 540 gives one front flip (540 → 180, which is
         // not above 180). Whatever is left over is discarded by the reset below.
         while(deltaAngleSinceLaunch < -180)
         {
-            flipCount++;
+            backFlipCount++;
             deltaAngleSinceLaunch += 360;
         }
 
-        int rollCount = 0;
+        int frontFlipCount = 0;
         while (deltaAngleSinceLaunch > 180)
         {
-            rollCount++;
+            frontFlipCount++;
             deltaAngleSinceLaunch -= 360;
         }
 
 
-        if(flipCount > 0)
+        if(backFlipCount > 0)
         {
-            S_GameHandler.instance.UpdateBonuses(BonusType.BackFlip, flipCount * 200);
+            S_GameHandler.instance.UpdateBonuses(BonusType.BackFlip, backFlipCount * 200);
         }
 
-        if(rollCount > 0)
+        if(frontFlipCount > 0)
         {
-            S_GameHandler.instance.UpdateBonuses(BonusType.FrontFlip, rollCount * 200);
+            S_GameHandler.instance.UpdateBonuses(BonusType.FrontFlip, frontFlipCount * 200);
         }
 
         deltaAngleSinceLaunch = 0;
@@ -1096,9 +1096,6 @@ public class S_Car : MonoBehaviour
             if (tireTrails[i].activeSelf == false)
             {
                 GameObject trail = tireTrails[i];
-                Vector3 worldPos;
-                Quaternion worldQuat;
-                wheel.GetWorldPose(out worldPos, out worldQuat);
                 trail.GetComponent<S_TireTrack>().SetUp(wheelMesh, wheel.radius);
                 activeTrailwheels[i] = wheel;
                 break;
@@ -1167,8 +1164,7 @@ public class S_Car : MonoBehaviour
     {
         // Force is clamped to 0–3000 and normalised before sampling. A force of 1500 samples the
         // curve at 0.5.
-        float damage = fallingDamageCurve.Evaluate(Mathf.Clamp01(force / 3000));
-        return damage;
+        return fallingDamageCurve.Evaluate(Mathf.Clamp01(force / 3000));
     }
 
     public void Heal(float percent)

@@ -73,10 +73,10 @@ public class S_EnemyReaperBomb : S_EnemyReaper
 				lifeTimer += Time.fixedDeltaTime;
 				if(lifeTimer < expirationTimer)
 				{
-					Transform ship = S_Car._instance.transform;
+					Transform car = S_Car._instance.transform;
 					// The direction is normalized before flattening, so height difference makes
 					// the horizontal speed lower than movementSpeed.
-					Vector3 dir = Vector3.ProjectOnPlane((ship.position - transform.position).normalized, Vector3.up);
+					Vector3 dir = Vector3.ProjectOnPlane((car.position - transform.position).normalized, Vector3.up);
 					// Keeps the current vertical velocity so gravity still acts while chasing.
 					rb.velocity = dir * movementSpeed + Vector3.up * rb.velocity.y;
 				}

@@ -85,8 +85,7 @@ public class S_EnemyReaperBomber : S_EnemyReaper
 
 			case EnemyState.Chasing:
 				{
-					Vector3 lookDir = Vector3.right;
-					lookDir = S_Car._instance.transform.position - transform.position;
+					Vector3 lookDir = S_Car._instance.transform.position - transform.position;
 					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(lookDir), Time.fixedDeltaTime * turnRate);
 	
 					// Acts like a spring: the force grows with the gap to the car's flattened

@@ -72,8 +72,7 @@ public class S_EnemyReaperDrone : S_EnemyReaper
 
 			case EnemyState.Chasing:
 				{
-					Vector3 lookDir = Vector3.right;
-					lookDir = S_Car._instance.transform.position - transform.position;
+					Vector3 lookDir = S_Car._instance.transform.position - transform.position;
 					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(lookDir), Time.fixedDeltaTime * turnRate);
 	
 					rb.AddForce(Vector3.ProjectOnPlane(S_Car._instance.transform.position, Vector3.up) + chaseOffset - transform.position + 

@@ -71,8 +71,7 @@ public class S_EnemyReaperFighter : S_EnemyReaper
 				transform.position = Vector3.Lerp(transform.position, startPosition + chaseOffset, Time.fixedDeltaTime);
 				break;
 			case EnemyState.Chasing:
-				Vector3 direction = Vector3.right;
-				direction = rb.velocity;
+				Vector3 direction = rb.velocity;
 				if (direction != Vector3.zero)
 					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(direction), Time.fixedDeltaTime * turnRate);
 				// With passThroughTime at zero or below the fighter gets no chase force and never

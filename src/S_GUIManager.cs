@@ -641,10 +641,9 @@ public class S_GUIManager : MonoBehaviour
             if (DataManager.player.Quests[planetIndex][0].daily)
             {
                 DateTime completedTime = DataManager.player.DailyQuestsCompletedAt[planetIndex];
-                TimeSpan timeOnCooldown = new TimeSpan();
                 // A daily quest set cools down for 20 hours from completion, measured in local
                 // time. A negative span means the cooldown is over.
-                timeOnCooldown = completedTime.Add(TimeSpan.FromHours(20f)) - DateTime.Now;
+                TimeSpan timeOnCooldown = completedTime.Add(TimeSpan.FromHours(20f)) - DateTime.Now;
                 if(timeOnCooldown.TotalSeconds < 0)
                 {
                     dailyQuestCountdown.SetUp(false);
@@ -994,14 +993,14 @@ public class S_GUIManager : MonoBehaviour
                     listTransform.GetChild(i).GetComponent<Button>().interactable = true;
                 }
                 int counter = 0;
-                RectTransform contentSizeFitter = listTransform.GetComponent<RectTransform>();
-                Vector2 tmpTransform = contentSizeFitter.sizeDelta;
+                RectTransform contentRect = listTransform.GetComponent<RectTransform>();
+                Vector2 oldSize = contentRect.sizeDelta;
                 for (int i = 0; i < S_PrefabManager.instance.GetUpgradesLen((PartType)type); i++)
                 {
                     if (DataManager.player.Upgrades[type][i])
                     {
                         listTransform.GetChild(counter).gameObject.SetActive(true);
-                        CreateFlagButton(i, listTransform.GetChild(counter));
+                        CreateFumesButton(i, listTransform.GetChild(counter));
                         listTransform.GetChild(counter).GetComponent<Button>().onClick.RemoveAllListeners();
                         int ind = i;
                         listTransform.GetChild(counter).GetComponent<Button>().onClick.AddListener(() => EquipGarageItem(ind));
@@ -1013,12 +1012,12 @@ public class S_GUIManager : MonoBehaviour
                         counter++;
                     }
                 }
-                Vector2 newSize = new Vector2(tmpTransform.x, 0f); // setting height to 0
+                Vector2 newSize = new Vector2(oldSize.x, 0f); // setting height to 0
                 // Content height is the distance to the bottom edge of the last shown row: a row
                 // at y -300 with height 80 gives 380. At least one part of the type must be owned,
                 // or counter - 1 is -1.
                 newSize.y = -listTransform.GetChild(counter - 1).GetComponent<RectTransform>().anchoredPosition.y + listTransform.GetChild(counter - 1).GetComponent<RectTransform>().sizeDelta.y;
-                contentSizeFitter.sizeDelta = newSize;
+                contentRect.sizeDelta = newSize;
 
             }
             else if (index == (int)PartType.Flags)
@@ -1036,8 +1035,8 @@ public class S_GUIManager : MonoBehaviour
                     listTransform.GetChild(i).GetComponent<Button>().interactable = true;
                 }
 
-                RectTransform contentSizeFitter = listTransform.GetComponent<RectTransform>();
-                Vector2 tmpTransform = contentSizeFitter.sizeDelta;
+                RectTransform contentRect = listTransform.GetComponent<RectTransform>();
+                Vector2 oldSize = contentRect.sizeDelta;
 
                 int counter = 0;
                 for (int i = 0; i < S_PrefabManager.instance.GetUpgradesLen((PartType)type); i++)
@@ -1045,7 +1044,6 @@ public class S_GUIManager : MonoBehaviour
                     if (DataManager.player.Upgrades[type][i])
                     {
                         listTransform.GetChild(counter).gameObject.SetActive(true);
-                        S_ItemStats tmpPart = S_PrefabManager.instance.GetPart((PartType)type, i).GetComponent<S_ItemStats>();
                         listTransform.GetChild(counter).GetComponent<Button>().onClick.RemoveAllListeners();
                         // Flags sit in a grid of five per row, spaced 100 across and 75 down from
                         // (36, -25). The eighth owned flag (counter 7) lands at column 2, row 1,
@@ -1066,11 +1064,11 @@ public class S_GUIManager : MonoBehaviour
                         counter++;
                     }
                 }
-                Vector2 newSize = new Vector2(tmpTransform.x, 0f); // setting height to 0
+                Vector2 newSize = new Vector2(oldSize.x, 0f); // setting height to 0
                 // Content height is the bottom edge of the last row plus 25 padding. A last row at
                 // y -150 with height 60 gives 235.
                 newSize.y = -listTransform.GetChild(counter - 1).GetComponent<RectTransform>().anchoredPosition.y + listTransform.GetChild(counter - 1).GetComponent<RectTransform>().sizeDelta.y + 25f;
-                contentSizeFitter.sizeDelta = newSize;
+                contentRect.sizeDelta = newSize;
 
             }
             else
@@ -1086,8 +1084,8 @@ public class S_GUIManager : MonoBehaviour
                     garageSubCanvasList.GetChild(i).GetComponent<Button>().interactable = true;
                 }
 
-                RectTransform contentSizeFitter = garageSubCanvasList.GetComponent<RectTransform>();
-                Vector2 tmpTransform = contentSizeFitter.sizeDelta;
+                RectTransform contentRect = garageSubCanvasList.GetComponent<RectTransform>();
+                Vector2 oldSize = contentRect.sizeDelta;
 
                 int counter = 0;
                 for (int i = 0; i < S_PrefabManager.instance.GetUpgradesLen((PartType)type); i++)
@@ -1104,9 +1102,9 @@ public class S_GUIManager : MonoBehaviour
                         counter++;
                     }
                 }
-                Vector2 newSize = new Vector2(tmpTransform.x, 0f); // setting height to 0
+                Vector2 newSize = new Vector2(oldSize.x, 0f); // setting height to 0
                 newSize.y = -garageSubCanvasList.GetChild(counter - 1).GetComponent<RectTransform>().anchoredPosition.y + garageSubCanvasList.GetChild(counter - 1).GetComponent<RectTransform>().sizeDelta.y;
-                contentSizeFitter.sizeDelta = newSize;
+                contentRect.sizeDelta = newSize;
                 // Disables the row of the equipped part. It reads equippedItems by the group index
                 // and reads the rows through garageItemIndexes.
                 garageSubCanvasList.GetChild(garageItemIndexes[DataManager.player.equippedItems[index]]).GetComponent<Button>().interactable = false;
@@ -1156,7 +1154,7 @@ public class S_GUIManager : MonoBehaviour
     /// Builds a fumes preview from a gradient. Children 0 to 9 are colour segments and child 10 is
     /// the name label.
     /// </summary>
-    private void CreateFlagButton(int indexInPrefabHolder, Transform holder)
+    private void CreateFumesButton(int indexInPrefabHolder, Transform holder)
     {
         Gradient gradient = S_PrefabManager.instance.fumesColors[indexInPrefabHolder];
         holder.GetChild(10).GetComponent<Text>().text = S_PrefabManager.instance.fumesPrefabs[indexInPrefabHolder].GetComponent<S_ItemStats>().itemName;
@@ -1354,7 +1352,7 @@ public class S_GUIManager : MonoBehaviour
                     // rarityColors and both glow material arrays are indexed by the rarity enum
                     // value. They need an entry for every rarity.
                     Color color = rarityColors[rarity];
-                    lootboxRewards[i].GetComponent<TrailRenderer>().endColor = color;
+                    trail.endColor = color;
                     trail.startColor = color;
 
                     // Color of shine

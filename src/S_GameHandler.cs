@@ -172,8 +172,6 @@ public class S_GameHandler : MonoBehaviour {
             tutorialPanel.Setup();
         }
 
-        float t;
-        S_AudioManager.instance.mixer.GetFloat("Engine", out t);
         S_Car._instance.UnmuteEngine();
         
         S_AudioManager.instance.PlayMusicLoop1();
@@ -243,7 +241,7 @@ public class S_GameHandler : MonoBehaviour {
             nextLevelUnlocked = true;
         }
 
-        int a = 0;
+        int shownQuests = 0;
 
         // Fills quest slots 0, 1, 2 in order with the level's active, unfinished quests. The
         // displays and each menu's progress bars have three slots, so more than three such quests
@@ -262,32 +260,32 @@ public class S_GameHandler : MonoBehaviour {
 
                 // Progress is clamped to 0..1 and the shown count is capped at the target. For
                 // example, 120 of 100 shows "100 / 100" and a full bar.
-                quests[a].SetUp(i, Mathf.Clamp01((float) cValue / tValue), Mathf.Min(cValue, tValue) + " / " + tValue, questIcons[(int)DataManager.player.Quests[l][i].type], "+" + DataManager.player.Quests[l][i].XPReward + "xp");
+                quests[shownQuests].SetUp(i, Mathf.Clamp01((float) cValue / tValue), Mathf.Min(cValue, tValue) + " / " + tValue, questIcons[(int)DataManager.player.Quests[l][i].type], "+" + DataManager.player.Quests[l][i].XPReward + "xp");
 
-                pauseProgressBar[a].gameObject.SetActive(true);
-                pauseProgressBar[a].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
+                pauseProgressBar[shownQuests].gameObject.SetActive(true);
+                pauseProgressBar[shownQuests].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
                 // The bar remembers the quest's index within the level, not its slot, so later
                 // updates can find it by quest.
-                pauseProgressBar[a].index = i;
+                pauseProgressBar[shownQuests].index = i;
 
-                quitProgressBar[a].gameObject.SetActive(true);
-                quitProgressBar[a].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
-                quitProgressBar[a].index = i;
+                quitProgressBar[shownQuests].gameObject.SetActive(true);
+                quitProgressBar[shownQuests].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
+                quitProgressBar[shownQuests].index = i;
 
-                restartProgressBar[a].gameObject.SetActive(true);
-                restartProgressBar[a].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
-                restartProgressBar[a].index = i;
+                restartProgressBar[shownQuests].gameObject.SetActive(true);
+                restartProgressBar[shownQuests].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
+                restartProgressBar[shownQuests].index = i;
 
-                deathProgressBar[a].gameObject.SetActive(true);
-                deathProgressBar[a].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
-                deathProgressBar[a].index = i;
+                deathProgressBar[shownQuests].gameObject.SetActive(true);
+                deathProgressBar[shownQuests].transform.GetChild(1).GetComponent<Image>().sprite = questIcons[(int)DataManager.player.Quests[l][i].type];
+                deathProgressBar[shownQuests].index = i;
 
-                a++;
+                shownQuests++;
             }
         }
 
         // Unused slots stay visible as empty frames: the icon (child 1) and child 2 are hidden.
-        for (int i = a; i < 3; i++) {
+        for (int i = shownQuests; i < 3; i++) {
             pauseProgressBar[i].gameObject.SetActive(true);
             pauseProgressBar[i].transform.GetChild(1).gameObject.SetActive(false);
             pauseProgressBar[i].transform.GetChild(2).gameObject.SetActive(false);
@@ -308,12 +306,12 @@ public class S_GameHandler : MonoBehaviour {
         if (nextLevelUnlocked)
             requiredQuests = 0;
         else
-            requiredQuests = a;
+            requiredQuests = shownQuests;
 
         // activeQuests[k] holds the level quest index shown in slot k. The menus read it to refill
         // their bars in slot order. Slots are filled from 0 upward, so the set-up slots are
-        // exactly the first a entries.
-        activeQuests = new int[a];
+        // exactly the first shownQuests entries.
+        activeQuests = new int[shownQuests];
 
         if (quests[0].setUp)
             activeQuests[0] = quests[0].index;
@@ -1209,11 +1207,11 @@ public class S_GameHandler : MonoBehaviour {
             Rigidbody r = objectsInSphere[i].transform.root.GetComponent<Rigidbody>();
 
             if (r != null) {
-                Vector3 vector = r.transform.position - origin;
+                Vector3 toBody = r.transform.position - origin;
                 // The push falls off linearly from full strength at the centre to zero at the
                 // radius. It is scaled by mass so every body gets the same change in speed. A body
                 // with several colliders in the sphere is pushed once per collider.
-                r.AddForce((Mathf.Clamp(radius - vector.magnitude, 0, radius) * vector.normalized) * 200 * r.mass);
+                r.AddForce((Mathf.Clamp(radius - toBody.magnitude, 0, radius) * toBody.normalized) * 200 * r.mass);
             }
         }
 

@@ -145,9 +145,9 @@ public class S_Terrain : MonoBehaviour
                 }
                 else
                 {
-                    S_TerrainSegment terrain = SetupTerrain(Vector3.right * 100 * (i - 1),
-                                                            Random.Range(1, segments.Length), 
-                                                            spawnEnemies);
+                    SetupTerrain(Vector3.right * 100 * (i - 1),
+                                 Random.Range(1, segments.Length), 
+                                 spawnEnemies);
                 }
 
                 
@@ -339,7 +339,7 @@ public class S_Terrain : MonoBehaviour
                 {
                     // Nested Random.Range biases the slot toward lower indices. With no bonus
                     // points it yields 0, and SetupCollectible would then index an empty array.
-                    int rarnd = Random.Range(0, Random.Range(0, terrainScript.bonusSpawnPoints.Length));
+                    int bonusSlot = Random.Range(0, Random.Range(0, terrainScript.bonusSpawnPoints.Length));
 
                     CollectibleType colType = CollectibleType.BonusSmall;
 
@@ -353,7 +353,7 @@ public class S_Terrain : MonoBehaviour
                         colType = CollectibleType.BonusLarge;
 
                     if (Random.value < chanceToSpawnCollectibles)
-                        SetupCollectible(terrainScript, colType, rarnd);
+                        SetupCollectible(terrainScript, colType, bonusSlot);
                 }
                 
                 return terrainScript;
