@@ -1,5 +1,5 @@
-// The level scenes' jobs (L1-L19) as a player meets them through typed commands, then the rules
-// they rest on. Each test launches the game, then loads a location's level as the menu does.
+// What the level scenes do, as a player meets it through typed commands, then the rules
+// behind it. Each test launches the game, then loads a location's level as the menu does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,10 +94,10 @@ public class LevelTests
     // The run ends from the pause menu: Quit, then End run.
     static void EndRun() { World.Run("press Pause", "wait 0.5", "press Quit", "wait 1", "press EndRun"); }
 
-    // ---- The jobs ----
+    // ---- As a player meets them ----
 
     [Fact]
-    public void L1_RunStartShowsTheQuestsWeaponIconsFillsThePoolsAndMayAskForAnAd()
+    public void RunStartShowsTheQuestsWeaponIconsFillsThePoolsAndMayAskForAnAd()
     {
         Level(0, p =>
         {
@@ -125,7 +125,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L2_DrivingCountsMetresIntoTheScoreTextAndTheDistanceQuest()
+    public void DrivingCountsMetresIntoTheScoreTextAndTheDistanceQuest()
     {
         Level();
         World.Run("press Accelerate", "wait 4", "release Accelerate");
@@ -137,7 +137,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L3_JetpackLiftsTheCarDrainsItsMeterAndRechargesAfterACooldown()
+    public void JetpackLiftsTheCarDrainsItsMeterAndRechargesAfterACooldown()
     {
         Level();
         World.Run("press Jump", "wait 0.5");
@@ -151,7 +151,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L4_AJetpackJumpWithABackFlipPaysAirTimeAndFlipBonuses()
+    public void AJetpackJumpWithABackFlipPaysAirTimeAndFlipBonuses()
     {
         Level(0, p => p.equippedItems[6] = 3);
         World.Run("key W down", "wait 1.9", "key W up", "press Decelerate", "wait 3.6", "release Decelerate");
@@ -172,7 +172,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L5_TerrainRecyclesTheRearSegmentAheadAndTheBossWaitsOnTheSecond()
+    public void TerrainRecyclesTheRearSegmentAheadAndTheBossWaitsOnTheSecond()
     {
         Level();
         Assert.Equal(new float[] { -200, -100, 0, 100, 200 }, Segments());
@@ -187,7 +187,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L6_TheMachineGunLaserAndRocketsShootDownATurretAhead()
+    public void TheMachineGunLaserAndRocketsShootDownATurretAhead()
     {
         string[] meters = { "ROUNDS : ", "LASER : ", "MISSILES : " };
         for (int weapon = 0; weapon < 3; weapon++)
@@ -205,7 +205,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L7_HomingRocketsRollingBombsTheAutoTurretAndTheScanner()
+    public void HomingRocketsRollingBombsTheAutoTurretAndTheScanner()
     {
         // Homing rockets climb, then find a sentinel in the air.
         Level(0, p => p.equippedItems[7] = 3);
@@ -242,7 +242,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L8_EnemiesAlertShootAndDieForScoreKillsAMultikillAndTheKillQuest()
+    public void EnemiesAlertShootAndDieForScoreKillsAMultikillAndTheKillQuest()
     {
         Level();
         Further(60f);
@@ -295,7 +295,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L9_APickupHealsScoresAndCountsTowardItsQuest()
+    public void APickupHealsScoresAndCountsTowardItsQuest()
     {
         Level();
         Car.Damage(35);
@@ -320,7 +320,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L10_FinishingTheLastQuestBeatsTheLevelAndSavesIt()
+    public void FinishingTheLastQuestBeatsTheLevelAndSavesIt()
     {
         string folder = Level(0, p =>
         {
@@ -338,7 +338,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L11_PauseStopsTheRunAndShowsItsProgressUntilResumed()
+    public void PauseStopsTheRunAndShowsItsProgressUntilResumed()
     {
         Level();
         World.Run("press Accelerate", "wait 2.5", "release Accelerate", "press Pause", "wait 1");
@@ -368,7 +368,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L12_RestartAsksThenReloadsTheLevelFromTheStart()
+    public void RestartAsksThenReloadsTheLevelFromTheStart()
     {
         Level();
         World.Run("press Accelerate", "wait 2", "release Accelerate", "press Pause", "wait 0.5");
@@ -393,7 +393,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L13_QuitGoesBackToPauseEndsTheRunOrLeavesForTheMenu()
+    public void QuitGoesBackToPauseEndsTheRunOrLeavesForTheMenu()
     {
         Level();
         World.Run("press Accelerate", "wait 2", "release Accelerate", "press Pause", "wait 0.5", "press Quit", "wait 1");
@@ -422,7 +422,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L14_DeathCountsXpLevelsUpKeepsBestsReportsSavesAndShowsAReadyAd()
+    public void DeathCountsXpLevelsUpKeepsBestsReportsSavesAndShowsAReadyAd()
     {
         // Signed in, with ads that arrive when asked for.
         string folder = Level(0, p =>
@@ -475,7 +475,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L15_ResurrectPutsANewCarOnTheRoadThatTheHudDrives()
+    public void ResurrectPutsANewCarOnTheRoadThatTheHudDrives()
     {
         Level();
         World.Run("press Accelerate", "wait 1", "release Accelerate");
@@ -499,7 +499,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L16_TutorialTriggersShowTipsAndTheEndRampBrakesTheCar()
+    public void TutorialTriggersShowTipsAndTheEndRampBrakesTheCar()
     {
         Level(0, null, true);
         Assert.NotNull(World.Find<Text>("Tutorial1"));
@@ -532,7 +532,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L17_PropsTheRadarTheShieldAndThePowerCell()
+    public void PropsTheRadarTheShieldAndThePowerCell()
     {
         Level(0, p => p.equippedItems[8] = 1);
         GameObject turret = Turret(25f);
@@ -555,7 +555,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L18_HudMetersSpeedEnemyBarsPopupsAndTheBossBar()
+    public void HudMetersSpeedEnemyBarsPopupsAndTheBossBar()
     {
         // A debug build shows the frame rate.
         Level(0, p => Debug.isDebugBuild = true);
@@ -598,7 +598,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void L19_SceneryFollowsTheCarRocksPayCinematicKeysAndTheMultiTargetButton()
+    public void SceneryFollowsTheCarRocksPayCinematicKeysAndTheMultiTargetButton()
     {
         Level(2);
         // A turret shot down beside the rocks ahead breaks them for a bonus.

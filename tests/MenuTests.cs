@@ -1,5 +1,5 @@
-// Scene 0's jobs (M1-M21, A1, S1) as a player meets them through typed commands, then the rules
-// they rest on. Each test launches the game on a save folder of its own.
+// What scene 0 does, as a player meets it through typed commands, then the rules
+// behind it. Each test launches the game on a save folder of its own.
 using System;
 using System.IO;
 using System.Linq;
@@ -114,7 +114,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M1_SplashThenTitleThenMainMenu()
+    public void SplashThenTitleThenMainMenu()
     {
         World.Launch();
         IsUp("Fader");
@@ -131,7 +131,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M2_MainMenuOffersNewGameToAFreshProfileAndContinueToAUsedOne()
+    public void MainMenuOffersNewGameToAFreshProfileAndContinueToAUsedOne()
     {
         string folder = World.NewSaveFolder();
         ToMainMenu(folder);
@@ -148,7 +148,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M3_NewGameOnAUsedProfileAsksThenReturnKeepsAndProceedWipes()
+    public void NewGameOnAUsedProfileAsksThenReturnKeepsAndProceedWipes()
     {
         string folder = Saved(p => { p.Level = 3; p.XP = 200; });
         ToMainMenu(folder);
@@ -170,7 +170,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M4_ContinueWelcomesBackAtTheSavedLocation()
+    public void ContinueWelcomesBackAtTheSavedLocation()
     {
         // The first location's objectives are done and its daily one is hours away: the first
         // location with open objectives is the second.
@@ -200,7 +200,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M5_MissionPanelShowsTheLocationItsProgressAndLocks()
+    public void MissionPanelShowsTheLocationItsProgressAndLocks()
     {
         string folder = Saved(p => { p.XP = 50; p.Tutorials[0] = true; p.Scores[0] = 1234; p.Distances[0] = 567; p.Quests[0][1].currentValue = 3; });
         ToMissions(folder, "Continue");
@@ -223,7 +223,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M6_DailyCountdownTurnsIntoTheDailyObjectiveWhileThePanelIsOpen()
+    public void DailyCountdownTurnsIntoTheDailyObjectiveWhileThePanelIsOpen()
     {
         // The last location's objectives are done too, but it is not beaten: no daily there.
         string folder = Saved(p => { DailyDone(0)(p); foreach (S_Quest q in p.Quests[4]) q.completed = true; });
@@ -241,7 +241,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M7_StartCoversTheScreenThenLoadsTheLocationsLevel()
+    public void StartCoversTheScreenThenLoadsTheLocationsLevel()
     {
         string folder = Saved(p => { p.XP = 50; p.Tutorials[0] = true; p.LevelIndex = 1; p.LevelsBeaten[0] = true; });
         ToMissions(folder, "Continue");
@@ -254,7 +254,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M8_GarageListsOwnedPartsEquipsThemAndGoesBack()
+    public void GarageListsOwnedPartsEquipsThemAndGoesBack()
     {
         string folder = Saved(p => { p.Tutorials[0] = true; p.Upgrades[0][2] = true; p.Upgrades[9][3] = true; p.Upgrades[10][5] = true; });
         ToMissions(folder);
@@ -309,7 +309,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M9_LootboxesOpenFourPartsCountDownAndLeaveToTheGarage()
+    public void LootboxesOpenFourPartsCountDownAndLeaveToTheGarage()
     {
         string folder = Saved(p => { p.Tutorials[0] = true; p.Lootboxes = 2; });
         ToMissions(folder);
@@ -347,7 +347,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M10_AReadyRewardedVideoGivesTwoLootboxes()
+    public void AReadyRewardedVideoGivesTwoLootboxes()
     {
         string folder = Saved(p => { p.Tutorials[0] = true; p.Lootboxes = 1; });
         ToMissions(folder);
@@ -367,7 +367,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M11_SettingsTabsToggleVideoOptionsSetVolumesAndSaveOnClose()
+    public void SettingsTabsToggleVideoOptionsSetVolumesAndSaveOnClose()
     {
         string folder = World.NewSaveFolder();
         ToMainMenu(folder);
@@ -405,7 +405,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M12_DeleteProgressCancelKeepsConfirmWipesSavesToTheCloudAndReloads()
+    public void DeleteProgressCancelKeepsConfirmWipesSavesToTheCloudAndReloads()
     {
         string folder = Saved(p => { p.Level = 4; p.XP = 10; });
         ToMainMenu(folder);
@@ -433,7 +433,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M13_RatePromptAfterALevelOpensTheStore()
+    public void RatePromptAfterALevelOpensTheStore()
     {
         string folder = World.Launch();
         ReturnFromLevel(p => p.TotalKills = 120);
@@ -448,7 +448,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M14_CrossPromoShowsAtLaunchClosesItselfAndFollowsItsLink()
+    public void CrossPromoShowsAtLaunchClosesItselfAndFollowsItsLink()
     {
         string folder = World.Launch(promo: true);
         World.Run("wait 5");
@@ -474,7 +474,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M15_LeaderboardsAndAchievementsOpenOnlyWhenSignedIn()
+    public void LeaderboardsAndAchievementsOpenOnlyWhenSignedIn()
     {
         ToMainMenu(World.NewSaveFolder());
         PlayGamesPlatform gpg = PlayGamesPlatform.Instance;
@@ -490,7 +490,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M16_CreditsReplaceTheMainMenuUntilClosed()
+    public void CreditsReplaceTheMainMenuUntilClosed()
     {
         ToMainMenu(World.NewSaveFolder());
         World.Run("press Credits", "wait 1");
@@ -502,7 +502,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M17_QuitAsksTheGameToQuit()
+    public void QuitAsksTheGameToQuit()
     {
         ToMainMenu(World.NewSaveFolder());
         Assert.False(Application.QuitRequested);
@@ -511,7 +511,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M18_HoldingEscapeTwoSecondsGivesTenLootboxesOnceInADebugBuild()
+    public void HoldingEscapeTwoSecondsGivesTenLootboxesOnceInADebugBuild()
     {
         string folder = World.NewSaveFolder();
         ToMainMenu(folder);
@@ -527,7 +527,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M19_ReturnFromALevelShowsLootboxesFirstAndAfterAVictoryMovesOn()
+    public void ReturnFromALevelShowsLootboxesFirstAndAfterAVictoryMovesOn()
     {
         World.Launch();
         ReturnFromLevel(p => p.Lootboxes = 2);
@@ -547,7 +547,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M20_TutorialsShowOnceOneAtATimeAndAreSeenOnClose()
+    public void TutorialsShowOnceOneAtATimeAndAreSeenOnClose()
     {
         ToMissions();
         IsUp("TutorialPanel");
@@ -570,7 +570,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M21_PlanetTurnsUntilALocationIsPickedThenFacesIt()
+    public void PlanetTurnsUntilALocationIsPickedThenFacesIt()
     {
         World.Launch();
         Transform planet = World.Find<S_Planet>("Planet").transform;
@@ -596,7 +596,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void A1_SavedVolumesReachTheMixerAndMusicFadesIn()
+    public void SavedVolumesReachTheMixerAndMusicFadesIn()
     {
         // Mixer levels in dB: log2(1 + volume) of -80..0.
         string folder = Saved(p => { p.MusicVolume = 0.3f; p.EngineVolume = 0.5f; p.EffectsVolume = 0.2f; });
@@ -618,7 +618,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void S1_ProgressSurvivesRestarts()
+    public void ProgressSurvivesRestarts()
     {
         string folder = World.Launch();
         string file = Path.Combine(folder, DataManager.playerFileName);
